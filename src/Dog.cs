@@ -197,7 +197,7 @@ public class Dog : MonoBehaviour
         }
     }
 
-    public void PlayAnimation(string _ani, bool _looped)
+    public void PlayAnimation(string _ani, bool _looped = false)
     {
         animQueue.AddAnimation(_ani, _looped);
     }
@@ -282,7 +282,7 @@ public class Dog : MonoBehaviour
     /// Switches at once when nothing is playing or no fade is asked for. Otherwise the switch waits
     /// until the fade in Update ends. Calling again during a fade restarts the timer.
     /// </summary>
-    public void SetLoopSound(AudioClip _clip, bool _fade)
+    public void SetLoopSound(AudioClip _clip, bool _fade = false)
     {
         if (GetComponent<AudioSource>().clip == null || !_fade)
         {

@@ -44,7 +44,7 @@ public class FlyingItemManager : MonoBehaviour
     /// </summary>
     public void OnTap(TapGesture _gesture)
     {
-        if (Game.GetMinigame() == null || Game.minigameID == Minigames.none || Game.minigameID == Minigames.MinigameCommingSoon)
+        if (Game.GetMinigame() == null || Game.minigameID == Minigames.MinigameUndef || Game.minigameID == Minigames.MinigameCommingSoon)
         {
             return;
         }

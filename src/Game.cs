@@ -56,7 +56,7 @@ public class Game : MonoBehaviour
 	public bool useOverrideDate = false;
 	
 	[Header("Season")]
-	public Season season = Season.default_none;
+	public Season season = Season.undef;
 	public int seasonYear = 2013;
 	
 	// Easter

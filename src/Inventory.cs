@@ -459,7 +459,7 @@ public class Inventory : MonoBehaviour
                         }
                         else
                         {
-                            Game.GetMinigame().OnItemDrop(items[dragItemIndex].item, tapPos);
+                            Game.GetMinigame().OnItemDrop(items[dragItemIndex].item, _gesture.Position);
                         }
 					}
                     GetComponent<AudioSource>().PlayOneShot(soundDrop);
@@ -531,7 +531,7 @@ public class Inventory : MonoBehaviour
 				}
 				case ItemTab.wash:
 				{
-					// Wash items are listed in a fixed order: soap, shampoo, sponge, then towel.
+					// Wash items are listed in a fixed order: shower, shampoo, sponge, then towel.
 					for (int i = 0; i < items.itemsInventory.Count; ++i)
 					{
 						if (items.itemsInventory[i].count < 1)
@@ -542,7 +542,7 @@ public class Inventory : MonoBehaviour
 						{
 							continue;
 						}
-						if (((ItemWash)items.itemsInventory[i].item).type != WashItemType.soap)
+						if (((ItemWash)items.itemsInventory[i].item).type != WashItemType.shower)
 						{
 							continue;
 						}

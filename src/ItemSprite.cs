@@ -133,12 +133,12 @@ public class ItemSprite : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The main minigame hides all item sprites, the garden shows only garden items, and every
+	/// The title screen hides all item sprites, the garden shows only garden items, and every
 	/// other minigame shows only non-garden items.
 	/// </summary>
 	public void CheckVisibility(Minigames _minigames)
 	{
-		if(_minigames == Minigames.MinigameMain)
+		if(_minigames == Minigames.MinigameSleep)
 		{
 			gameObject.SetActive(false);
 		}

@@ -17,6 +17,11 @@ public class IItemData {
 	public bool			diggable				= false;		//Items can be found by digging
 	public bool			gardenEasterGift				= false;		//only to give as reward on easter day
 	public int			randBonus;                              // only relevant for ItemUserDeco; items with RandBonus > 0 can appear randomly in the garden when playing the minigame
+
+	// An item tests like the engine's objects do: null is false.
+	public static implicit operator bool(IItemData _item) {
+		return _item != null;
+	}
 }
 
 public class InteractionItem : IItemData{

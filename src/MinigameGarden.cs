@@ -445,7 +445,7 @@ public class MinigameGarden : IMinigame
     {
         if (_item is ItemGarden)
         {
-            if (((ItemGarden)_item).type != ItemGarden.Type.dung)
+            if (((ItemGarden)_item).type != GardenItemType.shitbag)
                 return;
 
             GameObject hitObject = ClickRayCast.GetObjectUnderPoint((int)_position.x, (int)_position.y);

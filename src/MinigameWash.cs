@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// The dog goes dirty → wet (water), wet → scrub (sponge, optionally after shampoo), scrub → dirty
+/// The dog goes dirty → wet (shower), wet → scrub (sponge, optionally after shampoo), scrub → dirty
 /// (towel). Each step needs its own amount of drag time.
 /// </summary>
 public class MinigameWash : IMinigame
@@ -256,7 +256,7 @@ public class MinigameWash : IMinigame
 		switch (state)
 		{
 			case WashState.dirty:
-				if (((ItemWash)_item).type == WashItemType.water)
+				if (((ItemWash)_item).type == WashItemType.shower)
 				{
 					Game.GetStrokeBar().Show(true, StrokeMode.wet);
 					Inventory.Show(false, Inventory.Mode.standard);

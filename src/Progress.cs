@@ -89,17 +89,17 @@ public class Progress : MonoBehaviour
 		numGiftsCollected = 0;
 		xp = 0;
 
-		needsMax[(int)XPType.hunger]	= needHungerMax;
+		needsMax[(int)XPType.food]	= needHungerMax;
 		needsMax[(int)XPType.fun]	= needFunMax;
 		needsMax[(int)XPType.clean]	= needCleanMax;
 		needsMax[(int)XPType.love]	= needLoveMax;
 		
-		texNeeds[(int)XPType.hunger]	= texNeedFood;
+		texNeeds[(int)XPType.food]	= texNeedFood;
 		texNeeds[(int)XPType.fun]	= texNeedFun;
 		texNeeds[(int)XPType.clean]	= texNeedClean;
 		texNeeds[(int)XPType.love]	= texNeedLove;
 		
-		texNeedsOK[(int)XPType.hunger]	= texFood;
+		texNeedsOK[(int)XPType.food]	= texFood;
 		texNeedsOK[(int)XPType.fun]		= texFun;
 		texNeedsOK[(int)XPType.clean]	= texClean;
 		texNeedsOK[(int)XPType.love]		= texLove;
@@ -128,7 +128,7 @@ public class Progress : MonoBehaviour
 	//===========================================================================================
 	// PUBLIC METHODS
 	//===========================================================================================
-	public void AddXP(int _xp, XPType _type) {
+	public void AddXP(int _xp, XPType _type = XPType.undef) {
 		Texture2D tex = null;
 		bool inPair = false;
 

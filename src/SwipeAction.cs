@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Stage;
 
 /// <summary>
 /// Serializable so it can be set in the inspector: an animation name with the experience it awards.

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class LocaleInfo
+{
+	public string langID;
+	public Texture2D title;
+}
