@@ -378,7 +378,7 @@ public static partial class World
 	{
 		MinigameGarden garden = Minigame<MinigameGarden>("minigame_garden", Minigames.MinigameGarden, 1, "dogpos_garden", "garden_cam", "garden_idle", Inventory.ItemTab.garden, false);
 		GameObject go = garden.gameObject;
-		// turned as the dog stands in the rooms, so that the camera ends up behind the dog
+		// turned as the dog stands, so that the camera is behind the dog
 		go.transform.rotation = Quaternion.Euler(0, 180, 0);
 		go.AddComponent<FingerDownDetector>();
 		go.AddComponent<FingerUpDetector>();

@@ -94,14 +94,15 @@ public static partial class World
 
 	private static void BuildCamera()
 	{
-		GameObject camRoot = new GameObject("cam_root");
-		GameObject cam = Looking(Node("MainCamera", camRoot, new Vector3(0, 1.2f, -3.2f)), new Vector3(0, 0.4f, 0));
+		// the rig stands at the living room's view; head tracking moves the camera within it
+		GameObject camRoot = Node("cam_root", null, new Vector3(0, 1.3f, -3.2f));
+		GameObject cam = Looking(Node("MainCamera", camRoot, Vector3.zero), new Vector3(0, 0.4f, 0));
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
 		cam.AddComponent<CameraControl>().fadeSpeed = 3f;
 		cam.AddComponent<ClickRayCast>();
 		cam.AddComponent<HUDFPS>();
-		cam.AddComponent<HeadTracker>().lookat = Node("cam_lookat", camRoot, new Vector3(0, 0.4f, 3f));
+		cam.AddComponent<HeadTracker>().lookat = Node("cam_lookat", camRoot, new Vector3(0, -0.9f, 3.2f));
 	}
 
 	// A room's dog position (the dog faces the camera) and camera position.
@@ -161,17 +162,18 @@ public static partial class World
 	// *********************************************************************************************
 	private static void BuildGarden()
 	{
-		Node("dogpos_garden", null, Vector3.zero);
-		Node("first_target", null, new Vector3(0, 0, 4f));
-		PlaceGardenTarget("target_dig", new Vector3(5f, 0, -3f)).dig = true;
-		PlaceGardenTarget("target_dig_2", new Vector3(-5f, 0, 6f)).dig = true;
-		PlaceGardenTarget("target_shit", new Vector3(-4f, 0, -4f)).shit = true;
-		PlaceGardenTarget("target_dirt", new Vector3(5f, 0, 6f)).dirt = true;
-		PlaceGardenTarget("target_easter", new Vector3(-6f, 0, 1f)).easter = true;
+		// the dog stands as in the rooms, facing -z, with the camera behind it
+		Node("dogpos_garden", null, Vector3.zero).transform.rotation = Quaternion.Euler(0, 180, 0);
+		Node("first_target", null, new Vector3(0, 0, -4f));
+		PlaceGardenTarget("target_dig", new Vector3(5f, 0, 3f)).dig = true;
+		PlaceGardenTarget("target_dig_2", new Vector3(-5f, 0, -6f)).dig = true;
+		PlaceGardenTarget("target_shit", new Vector3(-4f, 0, 4f)).shit = true;
+		PlaceGardenTarget("target_dirt", new Vector3(5f, 0, -6f)).dirt = true;
+		PlaceGardenTarget("target_easter", new Vector3(-6f, 0, -1f)).easter = true;
 
-		PlaceGardenArea("walk_area", GardenAreaType.moveArea, false, new Vector3(0, 0, 1f), new Vector3(16f, 1f, 16f));
-		PlaceGardenArea("blocker_tree", GardenAreaType.collision, true, new Vector3(3f, 0, 2f), new Vector3(1.5f, 1f, 1.5f));
-		PlaceGardenArea("blocker_bench", GardenAreaType.collision, false, new Vector3(-3f, 0, 3f), new Vector3(2f, 1f, 0.8f));
+		PlaceGardenArea("walk_area", GardenAreaType.moveArea, false, new Vector3(0, 0, -1f), new Vector3(16f, 1f, 16f));
+		PlaceGardenArea("blocker_tree", GardenAreaType.collision, true, new Vector3(3f, 0, -2f), new Vector3(1.5f, 1f, 1.5f));
+		PlaceGardenArea("blocker_bench", GardenAreaType.collision, false, new Vector3(-3f, 0, -3f), new Vector3(2f, 1f, 0.8f));
 	}
 
 	private static GardenTarget PlaceGardenTarget(string _name, Vector3 _position)

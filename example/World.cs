@@ -338,7 +338,7 @@ public static partial class World
 
 	private static void FillItems(Items _items)
 	{
-		ItemFood biscuit = Item(new ItemFood(), "food_biscuit", true, true);
+		ItemFood biscuit = Item(new ItemFood(), "food_biscuit", true, false);
 		biscuit.xpBonus = 3;
 		biscuit.dropAni = "eat";
 		biscuit.particle = "particle_crumbs";
@@ -384,6 +384,7 @@ public static partial class World
 		_items.itemsWash.Add(Wash("wash_towel", WashItemType.towel, true));
 		_items.itemsWash[0].giftable = false;
 		_items.itemsWash[1].consumable = true;
+		_items.itemsWash[1].defaultItem = false;
 		_items.itemsWash[1].particlePrefab = Particles("particle_foam", 20f, false);
 		_items.itemsWash[2].giftable = false;
 		_items.itemsWash[3].giftable = false;

@@ -13,18 +13,18 @@ public class JobTests
 	}
 
 	[Fact]
-	public void FeedingAddsFoodXp()
+	public void GivingAToyAddsXp()
 	{
 		using (GameProcess game = new GameProcess())
 		{
 			WakeUp(game);
 			Output tab = game.Send("tap 312 140\nframes 5");
-			Assert.Equal("262 60", tab.Tap("food_biscuit"));
-			Output fed = game.Send("drag 262 60 512 384 20\nframes 70");
-			Assert.Contains(fed.Draws, d => d.Contains("\"+3\""));
+			Assert.Equal("262 60", tab.Tap("toy_bone"));
+			Output played = game.Send("drag 262 60 512 384 20\nframes 70");
+			Assert.Contains(played.Draws, d => d.Contains("\"+4\""));
 			string[] save = game.Quit();
-			Assert.StartsWith("3|", save[1]);
-			Assert.Contains("|food_biscuit|0|", save[2]);
+			Assert.StartsWith("4|", save[1]);
+			Assert.Contains("|toy_bone|1|", save[2]);
 		}
 	}
 }
