@@ -430,9 +430,11 @@ public static partial class World
 		gardenObject.timeFadeIn = 0.5f;
 		gardenObject.timeStay = 3f;
 		gardenObject.timeFadeOut = 1f;
-		gardenObject.relevantChild = Node(_name + "_mesh", go, Vector3.zero).transform;
+		// A dropping lies behind the dog, outside the dog's own collider, so that the bag can reach it.
+		Vector3 spot = _type == GardenObjectType.shit ? new Vector3(0.5f, 0, -0.9f) : Vector3.zero;
+		gardenObject.relevantChild = Node(_name + "_mesh", go, spot).transform;
 		gardenObject.relevantChild.gameObject.AddComponent<MeshRenderer>();
-		GameObject collider = Node(_name + "_collider", go, Vector3.zero);
+		GameObject collider = Node(_name + "_collider", go, spot);
 		collider.layer = ClickLayer;
 		collider.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.3f, 0.5f);
 		if (_itemPoint != null)

@@ -173,6 +173,10 @@ public static partial class World
 		Game game = gamelogic.AddComponent<Game>();
 		game.season = season;
 		game.seasonYear = 2013;
+		// Easter content starts on the season year's Easter Sunday
+		System.DateTime easter = Game.EasterSunday(game.seasonYear);
+		game.monthStartEaster = easter.Month;
+		game.dayStartEaster = easter.Day;
 		game.savegameName = "savegame.txt";
 		game.buttonSound = Snd("button");
 		game.minigameSwitchSound = Snd("minigame_switch");
