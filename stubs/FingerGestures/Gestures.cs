@@ -7,7 +7,7 @@ public static class FingerGestures
     public enum SwipeDirection { Right, Left, Up, Down }
 }
 
-public enum ContinuousGesturePhase { None, Started, Updated, Ended }
+public enum ContinuousGesturePhase { Started, Updated, Ended }
 
 public class Finger
 {

@@ -24,7 +24,7 @@ public class TapRecognizer : GestureRecognizerTS<TapGesture>
         foreach (Touch t in Input.touches)
         {
             if (t.phase == TouchPhase.Began) tracked[t.fingerId] = (t.position, Time.time, t.position, false);
-            else if (tracked.TryGetValue(t.fingerId, out var s) && (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled))
+            else if (tracked.TryGetValue(t.fingerId, out var s) && t.phase == TouchPhase.Ended)
             {
                 tracked.Remove(t.fingerId);
                 if (t.phase == TouchPhase.Ended && Vector2.Distance(t.position, s.start) < 15 && Time.time - s.time <= 0.5f + 1e-4f)
@@ -46,7 +46,7 @@ public class DragRecognizer : GestureRecognizerTS<DragGesture>
                 continue;
             }
             if (!tracked.TryGetValue(t.fingerId, out var s)) continue;
-            if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)
+            if (t.phase == TouchPhase.Ended)
             {
                 tracked.Remove(t.fingerId);
                 if (s.active) Raise(new DragGesture { Phase = ContinuousGesturePhase.Ended, Position = s.last, DeltaMove = Vector2.zero, Fingers = FingersOf(t) });
@@ -72,7 +72,7 @@ public class SwipeRecognizer : GestureRecognizerTS<SwipeGesture>
         foreach (Touch t in Input.touches)
         {
             if (t.phase == TouchPhase.Began) tracked[t.fingerId] = (t.position, Time.time, t.position, false);
-            else if (tracked.TryGetValue(t.fingerId, out var s) && (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled))
+            else if (tracked.TryGetValue(t.fingerId, out var s) && t.phase == TouchPhase.Ended)
             {
                 tracked.Remove(t.fingerId);
                 Vector2 d = t.position - s.start;

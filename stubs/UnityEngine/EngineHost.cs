@@ -21,7 +21,7 @@ namespace UnityEngine
     {
         public static Action<string> Log = Console.WriteLine;
         public static bool QuitRequested { get; internal set; }
-        public static int FrameCount { get; private set; }
+        internal static int FrameCount { get; private set; }
         public static List<GuiDraw> LastFrameDraws => GUI.draws;
 
         public static void SetScreen(int width, int height)

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft = 0, MiddleCenter = 4 }
+    public enum TextAnchor { MiddleCenter = 4 }
 
     [Serializable]
     public class GUIStyleState

@@ -27,8 +27,7 @@ namespace UnityEngine
 
         public Transform transform => t;
         public GameObject gameObject => this;
-        public bool activeSelf => active;
-        public bool activeInHierarchy => active && (t.parentT is null || t.parentT.go.activeInHierarchy);
+        internal bool activeInHierarchy => active && (t.parentT is null || t.parentT.go.activeInHierarchy);
 
         public void SetActive(bool value)
         {

@@ -4,9 +4,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
 
-    public enum KeyCode { None = 0, Escape = 27, Space = 32, F12 = 293, Menu = 319 }
+    public enum KeyCode { Escape = 27, Space = 32, F12 = 293, Menu = 319 }
 
     public struct Touch
     {
@@ -32,7 +32,6 @@ namespace UnityEngine
         private static Vector2 pos, began;
 
         public static Touch[] touches => (Touch[])current.Clone();
-        public static int touchCount => current.Length;
         public static Vector3 mousePosition { get; private set; }
         public static Vector3 acceleration { get; internal set; } = new Vector3(0, 0, -1);
 

@@ -46,9 +46,8 @@ namespace UnityEngine
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 up => new Vector3(0, 1, 0);
-        public static Vector3 forward => new Vector3(0, 0, 1);
 
-        public Vector3 normalized
+        internal Vector3 normalized
         {
             get { float m = Magnitude(this); return m > 1e-5f ? this / m : zero; }
         }
@@ -185,46 +184,16 @@ namespace UnityEngine
         public override string ToString() => $"({x:F3}, {y:F3}, {z:F3}, {w:F3})";
     }
 
+    // The GUI matrix; the game only scales the GUI.
     public struct Matrix4x4
     {
-        internal float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33;
+        private Vector3 scale;
 
         public static Matrix4x4 identity => Scale(Vector3.one);
 
-        public static Matrix4x4 Scale(Vector3 s) => new Matrix4x4 { m00 = s.x, m11 = s.y, m22 = s.z, m33 = 1 };
+        public static Matrix4x4 Scale(Vector3 s) => new Matrix4x4 { scale = s };
 
-        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
-        {
-            Vector3 c0 = q * new Vector3(s.x, 0, 0), c1 = q * new Vector3(0, s.y, 0), c2 = q * new Vector3(0, 0, s.z);
-            return new Matrix4x4
-            {
-                m00 = c0.x, m01 = c1.x, m02 = c2.x, m03 = pos.x,
-                m10 = c0.y, m11 = c1.y, m12 = c2.y, m13 = pos.y,
-                m20 = c0.z, m21 = c1.z, m22 = c2.z, m23 = pos.z,
-                m33 = 1
-            };
-        }
-
-        public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
-        {
-            float[] x = a.ToArray(), y = b.ToArray(), r = new float[16];
-            for (int i = 0; i < 4; i++)
-                for (int j = 0; j < 4; j++)
-                    for (int k = 0; k < 4; k++)
-                        r[i * 4 + j] += x[i * 4 + k] * y[k * 4 + j];
-            return new Matrix4x4
-            {
-                m00 = r[0], m01 = r[1], m02 = r[2], m03 = r[3], m10 = r[4], m11 = r[5], m12 = r[6], m13 = r[7],
-                m20 = r[8], m21 = r[9], m22 = r[10], m23 = r[11], m30 = r[12], m31 = r[13], m32 = r[14], m33 = r[15]
-            };
-        }
-
-        public Vector3 MultiplyPoint3x4(Vector3 p) => new Vector3(
-            m00 * p.x + m01 * p.y + m02 * p.z + m03,
-            m10 * p.x + m11 * p.y + m12 * p.z + m13,
-            m20 * p.x + m21 * p.y + m22 * p.z + m23);
-
-        private float[] ToArray() => new[] { m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33 };
+        internal Vector3 MultiplyPoint3x4(Vector3 p) => Vector3.Scale(scale, p);
     }
 
     public struct Rect
@@ -255,7 +224,6 @@ namespace UnityEngine
         public static Color green => new Color(0, 1, 0, 1);
         public static Color yellow => new Color(1, 0.92156863f, 0.015686275f, 1);
         public static Color red => new Color(1, 0, 0, 1);
-        public static Color clear => new Color(0, 0, 0, 0);
     }
 
     public static class Mathf
