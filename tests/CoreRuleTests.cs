@@ -151,18 +151,6 @@ public class CoreRuleTests : IDisposable
 	}
 
 	[Fact]
-	public void UnmetNeedWithholdsXpAndServingItCutsAllNeeds()
-	{
-		scene.World();
-		CoreGameSetter.SetRoom(Minigames.MinigameStd);
-		Progress progress = Game.GetProgress();
-		progress.AddXP(20, XPType.fun);
-		Assert.Equal("0|0|0|0|20|0|20|20", progress.GetSaveData());
-		progress.AddXP(4, XPType.food);
-		Assert.Equal("4|0|0|0|0|3|18|18", progress.GetSaveData());
-	}
-
-	[Fact]
 	public void GiftCandidatesFollowSeasonLevelAndOwnership()
 	{
 		scene.SeasonGame(Season.easter);

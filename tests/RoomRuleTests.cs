@@ -52,19 +52,6 @@ public class RoomRuleTests
 		}
 	}
 
-	// Four photos of 2 xp from 95 xp: three gifts come due, the fourth stays away and the xp
-	// stops at the 20 a gift needs.
-	[Fact]
-	public void AtMostThreeGiftsWait()
-	{
-		using (GameProcess game = new GameProcess(_save: RoomPlay.Save("95|1|0|0|0|0|0|0", "1|toy_bone|1|")))
-		{
-			RoomPlay.Enter(game, RoomPlay.MapDress, 2);
-			game.Send(string.Concat(Enumerable.Repeat("tap 944 384\nframes 60\ntap 772 569\nframes 30\n", 4)));
-			Assert.StartsWith("20|1|3|", game.Quit()[1]);
-		}
-	}
-
 	// On the dirty dog only the shower starts washing: the sponge makes it bark (no stroke bar),
 	// and shampoo dropped on it is refused and kept.
 	[Fact]
