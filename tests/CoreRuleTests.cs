@@ -120,7 +120,7 @@ public class CoreRuleTests : IDisposable
 		zone.transform.rotation = Quaternion.Euler(0, 30, 0);
 		DropZoneManager.AddDropZone(0, Minigames.MinigameGarden, zone.transform);
 		// each point in the zone's own frame: within its 10 x 2 floor, at its height
-		List<Vector3> local = Enumerable.Range(0, 200).Select(i => Quaternion.Inverse(zone.transform.rotation) * (DropZoneManager.GetDropPosition(Minigames.MinigameGarden, 0) - zone.transform.position)).ToList();
+		List<Vector3> local = Enumerable.Range(0, 200).Select(i => Quaternion.Euler(0, -30, 0) * (DropZoneManager.GetDropPosition(Minigames.MinigameGarden, 0) - zone.transform.position)).ToList();
 		Assert.All(local, p => Assert.True(Mathf.Abs(p.x) <= 5.001f && Mathf.Abs(p.z) <= 1.001f && Mathf.Abs(p.y) < 0.001f, p.ToString()));
 		Assert.Contains(local, p => Mathf.Abs(p.x) > 3);
 	}
