@@ -15,7 +15,7 @@ public class MoreJobTests
 	{
 		using (GameProcess game = new GameProcess())
 		{
-			Steps.WakeUp(game);
+			RoomPlay.WakeUp(game);
 			Steps.GoTo(game, "Trampolin", 90);
 			for (int i = 0; i < 3; i++)
 			{
@@ -36,7 +36,7 @@ public class MoreJobTests
 	{
 		using (GameProcess game = new GameProcess())
 		{
-			Steps.WakeUp(game);
+			RoomPlay.WakeUp(game);
 			int far = Steps.Height(Steps.GoTo(game, "Garden", 150), "garden_bar");
 			Output near = game.Send("down 512 415\nframes 60");
 			Assert.True(Steps.Height(near, "garden_bar") > far);
@@ -83,7 +83,7 @@ public class MoreJobTests
 	{
 		using (GameProcess game = new GameProcess())
 		{
-			Steps.WakeUp(game);
+			RoomPlay.WakeUp(game);
 			Steps.GoTo(game, "Wash", 90);
 			Assert.True(Steps.InRoom(game, "wash"));
 			Assert.False(game.Send("key Escape\nframes 90").Shows("logo"));
@@ -101,7 +101,7 @@ public class MoreJobTests
 		string[] save;
 		using (GameProcess game = new GameProcess())
 		{
-			Steps.WakeUp(game);
+			RoomPlay.WakeUp(game);
 			Steps.CollectItems(game, game.Send("frames 30\nwhere flying_item(Clone)"));
 			Output deco = game.Send("frames 60\ntap 964 708\nframes 40");
 			Assert.True(deco.Shows("inventory_background_deco"));
@@ -123,7 +123,7 @@ public class MoreJobTests
 	{
 		using (GameProcess game = new GameProcess("christmas"))
 		{
-			Steps.WakeUp(game);
+			RoomPlay.WakeUp(game);
 			Steps.CollectItems(game, game.Send("frames 30\nwhere flying_item(Clone)"));
 			Output room = game.Send("where deco_xmas_tree_mesh\nwhere particle_sparkle(Clone)");
 			Assert.True(Steps.Has(room, "deco_xmas_tree_mesh"));
@@ -137,7 +137,7 @@ public class MoreJobTests
 	{
 		using (GameProcess game = new GameProcess())
 		{
-			Steps.WakeUp(game);
+			RoomPlay.WakeUp(game);
 			Assert.True(game.Send("tap 160 708\nframes 5").Shows("help_minigame_std"));
 			Assert.False(game.Send("tap 250 250\nframes 5").Shows("help_minigame_std"));
 		}
@@ -148,7 +148,7 @@ public class MoreJobTests
 	{
 		using (GameProcess game = new GameProcess())
 		{
-			Steps.WakeUp(game);
+			RoomPlay.WakeUp(game);
 			string painting = game.Send("where painting").Where("painting");
 			Assert.NotEqual("512 384", game.Send("tap " + painting + "\nframes 5\nwhere painting").Where("painting"));
 			Assert.Equal("512 384", game.Send("frames 90\nwhere painting").Where("painting"));
@@ -161,7 +161,7 @@ public class MoreJobTests
 	{
 		using (GameProcess game = new GameProcess())
 		{
-			Steps.WakeUp(game);
+			RoomPlay.WakeUp(game);
 			Output start = game.Send("where shadow\nwhere bone_back\nwhere ScreenshotTool");
 			Assert.DoesNotContain(start.Draws, d => d.Contains(" fps\""));
 			Assert.False(Steps.Has(start, "ScreenshotTool"));

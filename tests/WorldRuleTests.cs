@@ -11,7 +11,7 @@ public class WorldTrampolineTests
 	{
 		using (GameProcess game = new GameProcess())
 		{
-			Steps.WakeUp(game);
+			RoomPlay.WakeUp(game);
 			Steps.GoTo(game, "Trampolin", 90);
 			Steps.Jump(game, true);
 			Steps.Jump(game, true);
@@ -27,7 +27,7 @@ public class WorldTrampolineTests
 		string[] opposite = { "up", "down", "left", "right" };
 		using (GameProcess game = new GameProcess())
 		{
-			Steps.WakeUp(game);
+			RoomPlay.WakeUp(game);
 			Steps.GoTo(game, "Trampolin", 90);
 			for (int i = 0; i < 3; i++)
 			{
@@ -61,7 +61,7 @@ public class WorldGardenTests
 	{
 		using (GameProcess game = new GameProcess())
 		{
-			Steps.WakeUp(game);
+			RoomPlay.WakeUp(game);
 			Steps.GoTo(game, "Garden", 150);
 			Assert.InRange(Steps.Height(game.Send("down " + _toward + "\nframes 240"), "garden_bar"), _meter - 2, _meter + 2);
 			Assert.InRange(Steps.Height(game.Send("frames 60"), "garden_bar"), _meter - 2, _meter + 2);
@@ -75,7 +75,7 @@ public class WorldGardenTests
 	{
 		using (GameProcess game = new GameProcess(_seed: 7))
 		{
-			Steps.WakeUp(game);
+			RoomPlay.WakeUp(game);
 			Steps.GoTo(game, "Garden", 150);
 			Steps.CollectItems(game, Steps.WalkToFirstTarget(game));
 			Output dropped = game.Send("frames 80\ndown 718 24\nframes 240\nup\nframes 60\nwhere dropping_collider");
@@ -91,7 +91,7 @@ public class WorldGardenTests
 	{
 		using (GameProcess game = new GameProcess("easter"))
 		{
-			Steps.WakeUp(game);
+			RoomPlay.WakeUp(game);
 			Steps.GoTo(game, "Garden", 150);
 			Assert.True(Steps.Has(game.Send("where easter_gift(Clone)"), "easter_gift(Clone)"));
 			Output found = Steps.WalkToFirstTarget(game);
@@ -113,7 +113,7 @@ public class WorldDecorationTests
 	{
 		using (GameProcess game = new GameProcess(_save: "1\n0|0|0|0|0|0|0|0\n2|mat_std|1|mat_pink|1|"))
 		{
-			Steps.WakeUp(game);
+			RoomPlay.WakeUp(game);
 			Steps.GoTo(game, "Wash", 90);
 			Assert.True(game.Send("tap 964 708\nframes 40").Shows("inventory_background_deco"));
 			Assert.True(game.Send("tap 160 708\nframes 5").Shows("help_minigame_wash"));
@@ -137,7 +137,7 @@ public class WorldDecorationTests
 		string[] save;
 		using (GameProcess game = new GameProcess(_save: "7\n0|0|0|0|0|0|0|0\n5|sofa_std|1|sofa_red|1|sofa_blue|1|lamp_std|1|lamp_green|1|\n\n0\nundef|2013\nstart:sofa_red|start:lamp_green"))
 		{
-			Steps.WakeUp(game);
+			RoomPlay.WakeUp(game);
 			Output deco = game.Send("tap 964 708\nframes 40");
 			game.Send("drag " + deco.Tap("sofa_blue") + " 400 450 20\nframes 10");
 			save = game.Quit();
@@ -178,7 +178,7 @@ public class WorldSeasonTests
 	{
 		using (GameProcess game = new GameProcess(_season, 2))
 		{
-			Steps.WakeUp(game);
+			RoomPlay.WakeUp(game);
 			Steps.GoTo(game, "Garden", 150);
 			Steps.CollectItems(game, Steps.WalkToFirstTarget(game));
 			game.Send("frames 60");

@@ -6,12 +6,6 @@ using System.Linq;
 /// </summary>
 public static class Steps
 {
-	// The sleep screen settles, a tap wakes the dog and the living room comes.
-	public static void WakeUp(GameProcess _game)
-	{
-		_game.Send("frames 40\ntap 512 384\nframes 90");
-	}
-
 	// Opens the map and chooses the room by the text of its button.
 	public static Output GoTo(GameProcess _game, string _room, int _frames = 120)
 	{
