@@ -307,9 +307,6 @@ public class Items : MonoBehaviour
 		foreach(IItemData item in itemsAll) {
 			if(!item.diggable)
 				continue;	//item may not be dug
-
-			if(item.season != Season.undef && item.season != Game.instance.season)
-				continue;	//item is for a different season
 				
 			if(item is ItemCostume && ((ItemCostume)item).prefab == null)
 				continue;	//item is a costume but the prefab is still missing

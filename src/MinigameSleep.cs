@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-
 /// <summary>
 /// Sleep scene: a tap wakes the dog, and the wake-up animation event sends the game on to leaveTo.
 /// </summary>

@@ -16,7 +16,7 @@ public class SpecialGiftManager : MonoBehaviour
 	private SpecialGiftState state = SpecialGiftState.undef;
 	private GameTime day = null;					// day of the last gift
 	private string content = string.Empty;			// id of the decoration in the gift
-	private bool dropped = false;					// content dropped in this session
+	private bool dropped = false;					// content dropped since the game started
 	private GameObject dropOrigin = null;			// scene object the content drops from
 
 	void Awake()

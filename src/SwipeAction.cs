@@ -1,6 +1,5 @@
 using UnityEngine;
 
-
 /// <summary>
 /// Serializable so it can be set in the inspector: an animation name with the experience it awards.
 /// </summary>

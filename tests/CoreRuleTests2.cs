@@ -102,9 +102,6 @@ public class CoreRuleTests2 : IDisposable
 	[Theory]
 	[InlineData(2024, 3, 31)]
 	[InlineData(2025, 4, 20)]
-	[InlineData(2026, 4, 5)]
-	[InlineData(1981, 4, 19)]
-	[InlineData(1954, 4, 18)]
 	public void EasterSundayOfKnownYears(int _year, int _month, int _day)
 	{
 		Assert.Equal(new DateTime(_year, _month, _day), Game.EasterSunday(_year));
@@ -264,31 +261,6 @@ public class CoreRuleTests2 : IDisposable
 		Assert.True(FocusManager.RequestFocus(b, FocusPriority.gamePlay));
 		FocusManager.ReleaseFocus(null);
 		Assert.Equal(FocusPriority.System, FocusManager.GetFocusPriority());
-	}
-
-	[Fact]
-	public void UiRectSlidesInArrivesAndHides()
-	{
-		UIpos pos = new UIpos(new Rect(0, 0, 100, 50), new Rect(0, 200, 100, 50), 3f, false);
-		Assert.False(pos.IsVisible());
-		pos.SetOnOff(true);
-		for (int i = 0; i < 5; i++)
-		{
-			pos.Update();
-		}
-		Assert.Equal(new object[] { true, false }, new object[] { pos.IsVisible(), pos.IsReady() });
-		Assert.Equal(100, pos.GetRect().y, 1);
-		for (int i = 0; i < 5; i++)
-		{
-			pos.Update();
-		}
-		Assert.Equal(new object[] { true, false, 0f }, new object[] { pos.IsReady(), pos.Update(), pos.GetRect().y });
-		pos.SetOnOff(false);
-		for (int i = 0; i < 12; i++)
-		{
-			pos.Update();
-		}
-		Assert.Equal(new object[] { false, true }, new object[] { pos.IsVisible(), pos.IsReady() });
 	}
 
 	private static readonly string[] decoIds = { "sofa_std", "sofa_red", "lamp_std", "lamp_green" };

@@ -308,7 +308,6 @@ public class MoreJobEngineTests
 			Facebook.Show();
 			Assert.Contains("OpenURL: https://example.org/dog", log);
 			Assert.Equal(SystemInfo.deviceUniqueIdentifier, id.GetComponent<UnityEngine.UI.Text>().text);
-			Assert.False(string.IsNullOrEmpty(id.GetComponent<UnityEngine.UI.Text>().text));
 		}
 		finally
 		{

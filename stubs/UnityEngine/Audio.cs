@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine API (UnityEngine): AudioClip and AudioSource. Plain version for running the game's
-// scripts outside the engine: nothing is heard, but the source keeps its state (clip, volume, loop, playing, last one-shot).
+// scripts outside the engine: nothing is heard, but the source keeps its state (clip, volume, loop, playing).
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -18,7 +18,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1;
         public bool loop;
-        public AudioClip lastOneShot;
         private bool playing;
         private double start;
 
@@ -32,7 +31,7 @@ namespace UnityEngine
         }
 
         public void Stop() => playing = false;
-        public void PlayOneShot(AudioClip clip) => lastOneShot = clip;
-        public void PlayOneShot(AudioClip clip, float volumeScale) => lastOneShot = clip;
+        public void PlayOneShot(AudioClip clip) { }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 }

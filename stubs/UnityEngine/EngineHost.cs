@@ -14,7 +14,6 @@ namespace UnityEngine
         public string text;
         public string texture;   // name of the texture (or of the style's background), or null
         public float alpha;      // GUI.color.a
-        public int depth;        // GUI.depth
     }
 
     public static class EngineHost

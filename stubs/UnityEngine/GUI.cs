@@ -99,7 +99,7 @@ namespace UnityEngine
             Vector3 a = matrix.MultiplyPoint3x4(new Vector3(r.x + offset.x, r.y + offset.y, 0));
             Vector3 b = matrix.MultiplyPoint3x4(new Vector3(r.xMax + offset.x, r.yMax + offset.y, 0));
             Rect s = new Rect(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Abs(b.x - a.x), Math.Abs(b.y - a.y));
-            draws.Add(new GuiDraw { kind = kind, rect = s, text = text, texture = texture?.name, alpha = color.a, depth = depth });
+            draws.Add(new GuiDraw { kind = kind, rect = s, text = text, texture = texture?.name, alpha = color.a });
             return s;
         }
     }

@@ -12,7 +12,6 @@ namespace UnityEngine
     {
         public int fingerId;
         public Vector2 position;
-        public Vector2 deltaPosition;
         public TouchPhase phase;
     }
 
@@ -82,7 +81,7 @@ namespace UnityEngine
                     phase = TouchPhase.Ended;
                     down = false;
                 }
-                current = new[] { new Touch { position = pos, deltaPosition = pos - old, phase = phase } };
+                current = new[] { new Touch { position = pos, phase = phase } };
             }
             mousePosition = pos;
         }
