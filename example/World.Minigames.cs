@@ -83,6 +83,12 @@ public static partial class World
 		box.center = new Vector3(0, 0.35f, 0);
 		box.size = new Vector3(0.7f, 0.7f, 1.1f);
 
+		// the garden's camera behind the dog; MinigameGarden takes cam_root off the dog so that it
+		// follows the dog's position and not its turn
+		GameObject gardenCam = Node("garden_cam", Node("cam_root", dog, Vector3.zero), new Vector3(0, 2.5f, -4f));
+		gardenCam.transform.localRotation = Quaternion.Euler(20, 0, 0);
+		gardenCam.AddComponent<CameraTarget>();
+
 		// cameras of the garden's actions
 		Looking(Node("dog_cam1", dog, new Vector3(1.2f, 1f, 1.8f)), new Vector3(0, 0.4f, 0)).AddComponent<CameraTarget>();
 		Looking(Node("dog_cam2", dog, new Vector3(-1.8f, 1f, -1.2f)), new Vector3(0, 0.4f, 0)).AddComponent<CameraTarget>();
@@ -383,7 +389,8 @@ public static partial class World
 		go.AddComponent<FingerDownDetector>();
 		go.AddComponent<FingerUpDetector>();
 		go.AddComponent<DragRecognizer>();
-		garden.camPosition = Node("garden_cam", go, new Vector3(0, 2.5f, -4f));
+		// the view the garden opens with, the same as garden_cam's, until Start moves the camera there
+		garden.camPosition = Node("garden_cam_enter", go, new Vector3(0, 2.5f, -4f));
 		garden.camPosition.transform.localRotation = Quaternion.Euler(20, 0, 0);
 		garden.camPosition.AddComponent<CameraTarget>();
 		garden.atmoSound = Snd("garden_atmo", 30f);

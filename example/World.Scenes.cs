@@ -15,7 +15,7 @@ public static partial class World
 		loader.prefabNewsSystem = newsSystem;
 
 		// The camera rig and _global are kept across scenes by the game, so they come only once.
-		if (GameObject.Find("cam_root") == null)
+		if (GameObject.Find("camera_rig") == null)
 		{
 			BuildCamera();
 		}
@@ -94,15 +94,16 @@ public static partial class World
 
 	private static void BuildCamera()
 	{
-		// the rig stands at the living room's view; head tracking moves the camera within it
-		GameObject camRoot = Node("cam_root", null, new Vector3(0, 1.3f, -3.2f));
-		GameObject cam = Looking(Node("MainCamera", camRoot, Vector3.zero), new Vector3(0, 0.4f, 0));
+		// CameraControl moves the rig onto each camera target; the camera rests at the rig's pose, and
+		// head tracking moves it within the rig, looking at cam_lookat straight ahead
+		GameObject rig = Node("camera_rig", null, new Vector3(0, 1.3f, -3.2f));
+		GameObject cam = Node("MainCamera", rig, Vector3.zero);
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
-		cam.AddComponent<CameraControl>().fadeSpeed = 3f;
 		cam.AddComponent<ClickRayCast>();
 		cam.AddComponent<HUDFPS>();
-		cam.AddComponent<HeadTracker>().lookat = Node("cam_lookat", camRoot, new Vector3(0, -0.9f, 3.2f));
+		cam.AddComponent<HeadTracker>().lookat = Node("cam_lookat", rig, new Vector3(0, 0, 3f));
+		Looking(rig, new Vector3(0, 0.4f, 0)).AddComponent<CameraControl>().fadeSpeed = 3f;
 	}
 
 	// A room's dog position (the dog faces the camera) and camera position.

@@ -153,7 +153,34 @@ public class MoreJobTests
 			Assert.NotEqual("512 384", game.Send("tap " + painting + "\nframes 5\nwhere painting").Where("painting"));
 			Assert.Equal("512 384", game.Send("frames 90\nwhere painting").Where("painting"));
 			Assert.NotEqual("512 384", game.Send("head 0.5 0.2\nwhere painting").Where("painting"));
+			// In another room the head still moves the view a little around the room's view, and a
+			// centred head gives the rest view back.
+			Steps.GoTo(game, "Disco");
+			List<string> disco = Steps.Points(game.Send("where dogpos_disco\nhead 0 0\nwhere dogpos_disco"), "dogpos_disco");
+			Assert.Equal("512 309", disco[1]);
+			Assert.NotEqual(disco[1], disco[0]);
+			OnScreen(disco[0]);
+			// The garden camera follows the dog wherever it is steered, on every visit.
+			for (int visit = 0; visit < 2; visit++)
+			{
+				if (visit > 0)
+				{
+					Steps.GoTo(game, "Std");
+				}
+				Steps.GoTo(game, "Garden", 150);
+				foreach (string toward in new[] { "100 300", "900 200", "512 100" })
+				{
+					OnScreen(game.Send("down " + toward + "\nframes 60\nwhere dog\nup\nframes 5").Where("dog"));
+				}
+			}
 		}
+	}
+
+	private static void OnScreen(string _point)
+	{
+		string[] xy = _point.Split(' ');
+		Assert.InRange(int.Parse(xy[0]), 0, 1024);
+		Assert.InRange(int.Parse(xy[1]), 0, 768);
 	}
 
 	[Fact]
