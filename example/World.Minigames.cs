@@ -85,9 +85,7 @@ public static partial class World
 
 		// the garden's camera behind the dog; MinigameGarden takes cam_root off the dog so that it
 		// follows the dog's position and not its turn
-		GameObject gardenCam = Node("garden_cam", Node("cam_root", dog, Vector3.zero), new Vector3(0, 2.5f, -4f));
-		gardenCam.transform.localRotation = Quaternion.Euler(20, 0, 0);
-		gardenCam.AddComponent<CameraTarget>();
+		GardenCam("garden_cam", Node("cam_root", dog, Vector3.zero));
 
 		// cameras of the garden's actions
 		Looking(Node("dog_cam1", dog, new Vector3(1.2f, 1f, 1.8f)), new Vector3(0, 0.4f, 0)).AddComponent<CameraTarget>();
@@ -390,9 +388,7 @@ public static partial class World
 		go.AddComponent<FingerUpDetector>();
 		go.AddComponent<DragRecognizer>();
 		// the view the garden opens with, the same as garden_cam's, until Start moves the camera there
-		garden.camPosition = Node("garden_cam_enter", go, new Vector3(0, 2.5f, -4f));
-		garden.camPosition.transform.localRotation = Quaternion.Euler(20, 0, 0);
-		garden.camPosition.AddComponent<CameraTarget>();
+		garden.camPosition = GardenCam("garden_cam_enter", go);
 		garden.atmoSound = Snd("garden_atmo", 30f);
 		garden.moveRanges = new MoveRange[] { Range(2f, 0.6f, "garden_sniff"), Range(6f, 1.2f, "garden_walk"), Range(1000f, 2f, "garden_run") };
 		garden.targetRange = 0.3f;
@@ -415,6 +411,15 @@ public static partial class World
 		garden.prefabDig = GardenObjectPrefab("dig_hole", GardenObjectType.dig, "excavation_01");
 		garden.prefabDigWinter = GardenObjectPrefab("dig_hole_winter", GardenObjectType.dig, "excavation_01");
 		return go;
+	}
+
+	// A garden camera target behind and above its parent, which stands as the dog does, looking down on it.
+	private static GameObject GardenCam(string _name, GameObject _parent)
+	{
+		GameObject cam = Node(_name, _parent, new Vector3(0, 2.5f, -4f));
+		cam.transform.localRotation = Quaternion.Euler(20, 0, 0);
+		cam.AddComponent<CameraTarget>();
+		return cam;
 	}
 
 	private static MoveRange Range(float _range, float _speed, string _animation)
