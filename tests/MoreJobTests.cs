@@ -188,9 +188,9 @@ public class MoreJobTests
 	{
 		using (GameProcess game = new GameProcess())
 		{
+			Assert.DoesNotContain(game.Send("frames 1").Draws, d => d.Contains(" fps\""));
 			RoomPlay.WakeUp(game);
 			Output start = game.Send("where shadow\nwhere bone_back\nwhere ScreenshotTool");
-			Assert.DoesNotContain(start.Draws, d => d.Contains(" fps\""));
 			Assert.False(Steps.Has(start, "ScreenshotTool"));
 			Assert.Equal(start.Where("bone_back"), start.Where("shadow"));
 			Assert.True(Steps.Has(game.Send("drag 512 340 512 440 4\nframes 20\nwhere particle_hearts(Clone)"), "particle_hearts(Clone)"));

@@ -70,6 +70,7 @@ namespace UnityEngine
             Engine.Tick<Animation>(a => a.Advance(Time.deltaTime));
             Engine.Tick<ParticleSystem>(p => p.Tick(Time.deltaTime));
             Engine.Phase("LateUpdate");
+            Engine.ProcessDestroys();
             GUI.BeginFrame();
             Engine.Phase("OnGUI");
             Engine.EndOfFrame();

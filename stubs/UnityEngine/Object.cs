@@ -53,7 +53,7 @@ namespace UnityEngine
         public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
         public override string ToString() => name + " (" + GetType().Name + ")";
 
-        // Takes effect at the end of the frame.
+        // Takes effect after the frame's updates, before drawing (or at the end of the frame when asked in OnGUI).
         public static void Destroy(Object obj)
         {
             if (!IsNull(obj)) Engine.toDestroy.Add(obj);
