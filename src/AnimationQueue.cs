@@ -148,13 +148,15 @@ public class AnimationQueue : MonoBehaviour
     }
 
     /// <summary>
-    /// Marks the queue as skippable, so the next AddAnimation plays at once.
+    /// Marks the queue as skippable, so the next AddAnimation plays at once; without one, the idle
+    /// set follows.
     /// </summary>
     public void StopAnimation()
     {
         GetComponent<Animation>().Stop();
         currentSet = null;
         nextSet = null;
+        currentLooped = false;
         currentSetSkipable = true;
     }
 

@@ -75,8 +75,8 @@ public class CameraControl: MonoBehaviour
 	{
 		
 		// Asking for the target already being approached or already reached is ignored, so a
-		// repeated call does not restart the fade.
-		if((nextTarget != null && nextTarget.gameObject == _obj) || (currentTarget.gameObject == _obj))
+		// repeated call does not restart the fade; the target a fade leaves can be asked back.
+		if((nextTarget != null && nextTarget.gameObject == _obj) || (nextTarget == null && currentTarget.gameObject == _obj))
 		{
 			return;
 		}

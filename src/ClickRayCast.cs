@@ -19,7 +19,10 @@ public class ClickRayCast : MonoBehaviour
 
 	public void Update()
 	{
-		HandleMouseInput();
+		// Touch screens also simulate the mouse from the first touch, so a tap is handled once, as
+		// a touch.
+		if (Input.touches.Length == 0)
+			HandleMouseInput();
 		HandleTouchInput();
 	}
 

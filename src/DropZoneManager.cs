@@ -73,9 +73,11 @@ public class DropZoneManager : MonoBehaviour {
         // rounding at the top end.
         float rand = Random.Range(0, instance.randMax[(int)_room]);
 
-        // Null slots left by gaps in the indices would throw here.
+        // Null slots left by gaps in the indices are skipped.
         foreach (DropZoneInfo info in instance.dropzones[(int)_room])
         {
+            if (info == null)
+                continue;
             rand -= info.weight;
             if (rand < 0.00001f)
             {
@@ -96,14 +98,15 @@ public class DropZoneManager : MonoBehaviour {
             return Vector3.zero;
         }
 
-        if (_index < 0)
+        // An index past the end is clamped to the last zone. A negative index, a gap slot or a room
+        // without zones falls back to the random pick.
+        _index = Mathf.Min(_index, instance.dropzones[(int)_room].Count - 1);
+        if (_index < 0 || instance.dropzones[(int)_room][_index] == null)
         {
             return GetDropPosition(_room);
         }
 
-        // An index past the end is clamped to the last zone. A negative index falls back to the
-        // random pick.
-        return GetDropPosition(instance.dropzones[(int)_room][Mathf.Clamp(_index, 0, instance.dropzones[(int)_room].Count - 1)]);
+        return GetDropPosition(instance.dropzones[(int)_room][_index]);
     }
 
 

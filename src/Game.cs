@@ -121,6 +121,7 @@ public class Game : MonoBehaviour
 		else
 		{
 			Destroy(this);
+			return;
 		}
 		
 		minigameID = Minigames.MinigameCommingSoon;
@@ -305,6 +306,8 @@ public class Game : MonoBehaviour
 		{
 			Debug.LogWarning(" Try to read savedata.");
 			string line;
+			try
+			{
 	        using(StreamReader reader = new StreamReader(GetPath(instance.savegameName), Encoding.Unicode))		
 	        {
 		        line = reader.ReadToEnd();
@@ -359,12 +362,18 @@ public class Game : MonoBehaviour
 							SpecialGiftManager.SetSaveData(saveDataVersion, partsNew[3]);
 							DekoManager.SetSaveData(saveDataVersion, partsNew[4]);
 							UserDecoManager.SetSaveData(saveDataVersion, partsNew[5]);
-							playTime = Convert.ToSingle(partsNew[6]);
+							playTime = Convert.ToSingle(partsNew[6], System.Globalization.CultureInfo.InvariantCulture);
 							break;
 
 					}
 				}
 	        }
+			}
+			catch (Exception e)
+			{
+				// an incomplete save (the app killed while writing) keeps what was read before the gap
+				Debug.LogError("Savegame incomplete: " + e.Message);
+			}
 		}
 		
 		Map.SetGameAvailable(Minigames.MinigameTrampolin);	// wird gleich in der Onload funktion überprüft und .gameObject.SetActive() gerufen, deswegen zuerst setzen
@@ -399,7 +408,7 @@ public class Game : MonoBehaviour
 			tmp += "\n";
 			tmp += UserDecoManager.GetSaveData();
 			tmp += "\n";
-			tmp += playTime;
+			tmp += playTime.ToString(System.Globalization.CultureInfo.InvariantCulture);
 			
 			writer.Write(tmp);
 			
@@ -501,6 +510,7 @@ public class Game : MonoBehaviour
 		if (instance.activeDog != null)
             instance.activeDog.StopAnimation();
 	
+		activeMinigameObject = null;
 		switch(_minigame)
 		{
 			case Minigames.MinigameSleep:
@@ -623,7 +633,8 @@ public class Game : MonoBehaviour
 			}
 
 			GameObject mm = GameObject.Find(activeMinigame.dogPosition);
-			activeMinigame.transform.position = mm.transform.position;
+			if(mm != null)
+				activeMinigame.transform.position = mm.transform.position;
 		}
 		
 		if(instance.screenshotOutdated)	// do not trigger multiple screenshots in one picframe
@@ -882,7 +893,7 @@ public class Game : MonoBehaviour
 	{
 		GameTime time = new GameTime(System.DateTime.Now);
 		
-		if(time.day != actDate.day)
+		if(time.day != actDate.day || time.month != actDate.month || time.year != actDate.year)
 		{
 			actDate = time;
 		}

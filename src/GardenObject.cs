@@ -92,12 +92,12 @@ public class GardenObject : MonoBehaviour {
 			// fade in
 			counter = timeFadeIn;
 			relevantChild.GetComponent<Renderer>().enabled = true;
-			if( type == GardenObjectType.shit )
-				state = 666; // don't do other stuff
 			break;
 		case 2:
 			// stay
 			counter = timeStay;
+			if( type == GardenObjectType.shit )
+				state = 666; // don't do other stuff
 			break;
 		case 3:
 			// fade out

@@ -29,7 +29,7 @@ public class HUDFPS : MonoBehaviour
 	void Update()
 	{
 		// Sums instantaneous fps scaled by timeScale; while paused this term is zero.
-		accum += Time.timeScale / Time.deltaTime;
+		accum += Time.deltaTime > 0 ? Time.timeScale / Time.deltaTime : 0;
 		++frames;
 	}
 
@@ -39,7 +39,7 @@ public class HUDFPS : MonoBehaviour
 		while (true)
 		{
 			// Update the FPS
-			float fps = accum / frames;
+			float fps = frames > 0 ? accum / frames : 0;
 			// Decimals are clamped to 0..10, so nbDecimal 1 gives a format like "f1".
 			sFPS = fps.ToString("f" + Mathf.Clamp(nbDecimal, 0, 10));
 

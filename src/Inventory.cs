@@ -112,11 +112,12 @@ public class Gift
 			}
 		}
 
-		// At most one costume is added, but it is added whenever any costume exists, whether or
-		// not numCostume is 0.
 		if (costumes.Count > 0)
 		{
-			items.Add(new InventoryItem(costumes[Random.Range(0, costumes.Count)], 1));
+			for (int i = 0; i < numCostume; i++)
+			{
+				items.Add(new InventoryItem(costumes[Random.Range(0, costumes.Count)], 1));
+			}
 		}
 	}
 	void AddToList(List<InteractionItem> _list, InteractionItem _item, int _num)
@@ -441,11 +442,11 @@ public class Inventory : MonoBehaviour
 		{
 			if (dragActive)
 			{
+				dragActive = false;
+				FocusManager.ReleaseFocus(null);
 				if (dragItemIndex < items.Count)
 				{
-					dragActive = false;
-					FocusManager.ReleaseFocus(null);
-					Vector2 tapPos = new Vector2(_gesture.Position.x, GuiScaling.realHeight - _gesture.Position.y);
+					Vector2 tapPos = new Vector2(_gesture.Position.x / GuiScaling.factor, (GuiScaling.realHeight - _gesture.Position.y) / GuiScaling.factor);
 					// Dropping back onto the bar cancels the drag instead of using the item.
 					if (inventoryPos.IsIn(tapPos))
 					{
@@ -805,7 +806,7 @@ public class Inventory : MonoBehaviour
 				}
 			}
 		}
-		if (dragActive)
+		if (dragActive && dragItemIndex < items.Count)
 		{
 			// The dragged item is drawn centered on x with its bottom edge at the finger, so the
 			// finger does not hide it.
@@ -840,9 +841,9 @@ public class Inventory : MonoBehaviour
 		instance.activeTab = Game.activeMinigame.defaultItemTab;
 		toggleDecoMode = true;
 		// mode is compared with the new modeNext, so the bar only shows now if the mode stays the
-		// same.
+		// same; a drag ends when the bar goes.
 		instance.inventoryPos.SetOnOff(_show && mode == modeNext);
-		if (!_show || _mode != modeNext)
+		if (!_show || _mode != mode)
 		{
 			if (instance.dragActive && Game.minigameID == Minigames.MinigameStd)
 			{

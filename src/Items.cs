@@ -198,6 +198,8 @@ public class Items : MonoBehaviour
 					} else if(!instance.itemsInventory[i].item.consumable && instance.itemsInventory[i].count > 0) {
 						instance.itemsInventory[i].count = 1;
 					}
+					if(iItemData is ItemUserDeco)
+						instance.UpdateDecoProRoom();
 					return iItemData;	
 				}
 			}
@@ -262,8 +264,11 @@ public class Items : MonoBehaviour
 				string[] data = _in.Split('|');
 				if(data.Length > 0) {
 					int numItems = Convert.ToInt32(data[0]);
-					for(int i = 0; i < numItems; i++)
-						AddToInventory(data[i*2+1], Convert.ToInt32(data[i*2+2]));
+					// the saved count replaces the one a default item starts with
+					for(int i = 0; i < numItems; i++) {
+						InventoryItem entry = itemsInventory.Find(e => e.item.id == data[i*2+1]);
+						AddToInventory(data[i*2+1], Convert.ToInt32(data[i*2+2]) - (entry != null ? entry.count : 0));
+					}
 				}
 				break;
 			}
@@ -298,8 +303,8 @@ public class Items : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// A non-consumable item from the current season is returned before any random pick. An empty
-	/// candidate list makes the random index fail.
+	/// A non-consumable item from the current season is returned before any random pick; null
+	/// when every candidate is owned.
 	/// </summary>
 	public IItemData GetDigItem() {
 		List<IItemData> itemList = new List<IItemData>();
@@ -324,6 +329,8 @@ public class Items : MonoBehaviour
 			}
 		}
 		
+		if(itemList.Count == 0)
+			return null;
 		return itemList[UnityEngine.Random.Range(0, itemList.Count)];
 	}
 	
@@ -344,7 +351,9 @@ public class Items : MonoBehaviour
 			itemList.Add(item);
 		}
 		
-		// An empty candidate list makes this index fail.
+		// null when every easter gift is owned
+		if(itemList.Count == 0)
+			return null;
 		return itemList[UnityEngine.Random.Range(0, itemList.Count)];
 	}
 

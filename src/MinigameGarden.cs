@@ -228,7 +228,7 @@ public class MinigameGarden : IMinigame
         showHint = true;
         float OffsetY = GuiScaling.scaledHeight - texBarBg.height;
         rectBgBar = new UIpos(new Rect(GuiScaling.scaledWidth - texBarBg.width, OffsetY, texBarBg.width, texBarBg.height),new Rect(GuiScaling.scaledWidth - texBarBg.width, GuiScaling.scaledHeight, texBarBg.width, texBarBg.height), 3f);
-        rectHint = new Rect((GuiScaling.scaledHeight - texHint.height) * 0.25f + offsetHint.x, (GuiScaling.scaledHeight - texHint.height) * 0.5f + offsetHint.x, texHint.width, texHint.height);
+        rectHint = new Rect((GuiScaling.scaledHeight - texHint.height) * 0.25f + offsetHint.x, (GuiScaling.scaledHeight - texHint.height) * 0.5f + offsetHint.y, texHint.width, texHint.height);
 
         // SkipFade is called on both sides of the retarget so the camera jumps to the new position
         // instead of blending.
@@ -499,6 +499,12 @@ public class MinigameGarden : IMinigame
                 case SniffTargetType.dig:
                     // The item drops from the dig hole recorded in StartTargetAction.
                     IItemData digItem = Game.GetItems().GetDigItem();
+                    // with nothing left to dig up, the dig ends as a collected item does
+                    if (digItem == null)
+                    {
+                        OnItemCollected();
+                        break;
+                    }
                     FlyingItemManager.DropItemGarden(digItem.id, digItem.sprite, lastDigPosition);
                     GetComponent<AudioSource>().PlayOneShot(soundItem);
                     Inventory.Show(true, Inventory.Mode.standard);
@@ -518,9 +524,16 @@ public class MinigameGarden : IMinigame
                     if (activeEasterGift != null)
                     {
                         IItemData easterGiftItem = Game.GetItems().GetGardenEasterGiftItem();
-                        FlyingItemManager.DropItemGarden(easterGiftItem.id, easterGiftItem.sprite, activeEasterGift.transform.position);
+                        if (easterGiftItem != null)
+                            FlyingItemManager.DropItemGarden(easterGiftItem.id, easterGiftItem.sprite, activeEasterGift.transform.position);
                         Destroy(activeEasterGift);
                         activeEasterGift = null;
+                        if (easterGiftItem == null)
+                        {
+                            // every easter gift is owned: the egg ends as a collected item does
+                            OnItemCollected();
+                            break;
+                        }
                     }
                     GetComponent<AudioSource>().PlayOneShot(soundItem);
                     Inventory.Show(true, Inventory.Mode.standard);

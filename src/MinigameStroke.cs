@@ -210,11 +210,12 @@ public class MinigameStroke : IMinigame
         }
         else if (wantsToLeave == false && strokeDuration > 0)
         {
-            // noStrokeFactor scales how fast the pause builds up towards noStrokeDelay before the
+            // After a pause of noStrokeDelay the bar drains at noStrokeFactor per second and the
             // dog falls back to idle.
-            noStrokeDuration += Time.deltaTime * noStrokeFactor;
+            noStrokeDuration += Time.deltaTime;
             if (noStrokeDuration >= noStrokeDelay)
             {
+                strokeDuration -= Time.deltaTime * noStrokeFactor;
                 if (strokeStage > -1)
                 {
                     strokeStage = -1;
@@ -277,10 +278,11 @@ public class MinigameStroke : IMinigame
         strokeParticleSystem.enableEmission = false;
 
         // Focus is released only when a stroke was active, so repeated Stop calls don't release it
-        // twice.
+        // twice; the next stroke waits timeToRestroke.
         if (strokeActive == true)
         {
             FocusManager.ReleaseFocus(null);
+            restrokeCounter = timeToRestroke;
 
             strokeActive = false;
         }

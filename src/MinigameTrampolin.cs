@@ -473,6 +473,7 @@ public class MinigameTrampolin : IMinigame
 					Game.GetDog().PlayAnimation("trampolin_" + Random.Range(1, numAvailableTricks + 1).ToString(), false);
 					Game.GetProgress().AddXP(xp, XPType.fun);
 					trickActive = false;
+					trickCompleted = false;
 					// The trick ends here, so the next landing at the top creates a fresh trick.
 					skipUpToDown = true;
 				}

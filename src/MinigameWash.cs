@@ -159,7 +159,12 @@ public class MinigameWash : IMinigame
 		// no significant movement since some time
 		else if (washDuration > 0.0f) 
 		{
-			noWashDuration += Time.deltaTime * noWashFactor;
+			noWashDuration += Time.deltaTime;
+			if (noWashDuration >= noWashDelay)
+			{
+				// after a pause of noWashDelay the step drains at noWashFactor per second
+				washDuration -= Time.deltaTime * noWashFactor;
+			}
 			
 			if (washDuration <= 0.0f)
 			{

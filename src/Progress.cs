@@ -120,8 +120,8 @@ public class Progress : MonoBehaviour
 			bellCounter += Time.deltaTime;
 			// bellCounter stays below 4 bell states, which matches the four bell textures used in
 			// Draw.
-			if(bellCounter > bellStateTime * 4.0f)
-				bellCounter -= bellStateTime * 4.0f;
+			if(bellCounter >= bellStateTime * 4.0f)
+				bellCounter %= bellStateTime * 4.0f;
 		}
 	}
 

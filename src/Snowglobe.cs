@@ -97,8 +97,8 @@ public class Snowglobe : MonoBehaviour
 		
 		if(shakeDiff >= minShakeDiff) {
 			// The rate rises in proportion to how far the shake exceeds minShakeDiff. With the
-			// default equal min and max shake values the divisor is zero.
-			emissionRate = Mathf.Clamp(emissionRate + ((maxEmissionRate - minEmissionRate) * ((shakeDiff - minShakeDiff) / (maxShakeDiff - minShakeDiff))) * Time.fixedDeltaTime, minEmissionRate, maxEmissionRate);
+			// default equal min and max shake values the divisor is kept above zero.
+			emissionRate = Mathf.Clamp(emissionRate + ((maxEmissionRate - minEmissionRate) * ((shakeDiff - minShakeDiff) / Mathf.Max(maxShakeDiff - minShakeDiff, 0.0001f))) * Time.fixedDeltaTime, minEmissionRate, maxEmissionRate);
 			pSystem.emissionRate = emissionRate;
 			
 		} else {

@@ -83,6 +83,31 @@ public class CoreRuleTests : IDisposable
 		Assert.Equal("u2", queue.GetCurrentSet().identifier);
 	}
 
+	[Fact]
+	public void StoppedLoopGivesWayToTheIdleSet()
+	{
+		AnimationQueue queue = Queue();
+		MinigameStroke room = scene.Add("room", false).AddComponent<MinigameStroke>();
+		room.idleAnimation = "s2";
+		CoreGameSetter.SetActiveMinigame(room);
+		queue.AddAnimation("s1", true);
+		queue.StopAnimation();
+		queue.Update();
+		Assert.Equal("s2", queue.GetCurrentSet().identifier);
+	}
+
+	[Fact]
+	public void SecondGameLeavesTheFirstAlone()
+	{
+		Dog dog = scene.World();
+		CoreGameSetter.SetRoom(Minigames.MinigameStd);
+		GameObject second = scene.Add("second");
+		second.AddComponent<Game>();
+		second.SetActive(false);
+		Assert.Equal(Minigames.MinigameStd, Game.minigameID);
+		Assert.Same(dog, Game.GetDog());
+	}
+
 	private void DropZones()
 	{
 		scene.Add("dropzones").AddComponent<DropZoneManager>();
@@ -110,6 +135,10 @@ public class CoreRuleTests : IDisposable
 		Assert.InRange(DropZoneManager.GetDropPosition(Minigames.MinigameWash, 0).x, -5, 5);
 		Assert.InRange(DropZoneManager.GetDropPosition(Minigames.MinigameWash, 9).x, 45, 55);
 		Assert.Contains(scene.Log, l => l.Contains("_index allready used"));
+		// the gap slot 1 and a room without zones fall back to the random pick
+		float gap = DropZoneManager.GetDropPosition(Minigames.MinigameWash, 1).x;
+		Assert.True(Mathf.Abs(gap) <= 5 || Mathf.Abs(gap - 50) <= 5);
+		Assert.Equal(Vector3.zero, DropZoneManager.GetDropPosition(Minigames.MinigameDress, 0));
 	}
 
 	[Fact]
@@ -184,6 +213,17 @@ public class CoreRuleTests : IDisposable
 	}
 
 	[Fact]
+	public void SavedCountReplacesTheDefaultOne()
+	{
+		scene.SeasonGame(Season.undef);
+		ItemFood food = CoreScene.Item<ItemFood>("food", true);
+		food.defaultItem = true;
+		Items items = scene.Items(food);
+		items.SetSaveData(8, "1|food|3|");
+		Assert.Equal("1|food|3|", items.GetSaveData());
+	}
+
+	[Fact]
 	public void NewDecorationBringsItsStdDefault()
 	{
 		scene.SeasonGame(Season.undef);
@@ -224,5 +264,17 @@ public class CoreRuleTests : IDisposable
 		UnityEngine.Random.InitState(4);
 		List<string> picks = Enumerable.Range(0, 40).Select(i => items.GetGardenEasterGiftItem().id).ToList();
 		Assert.Equal(new string[] { "bunny", "egg" }, picks.Distinct().OrderBy(p => p));
+	}
+
+	[Fact]
+	public void NothingLeftToFindOrDigGivesNoItem()
+	{
+		scene.SeasonGame(Season.easter);
+		ItemToy bunny = CoreScene.Item<ItemToy>("bunny", false);
+		bunny.gardenEasterGift = bunny.diggable = true;
+		Items items = scene.Items(bunny);
+		Items.AddToInventory("bunny", 1);
+		Assert.Null(items.GetGardenEasterGiftItem());
+		Assert.Null(items.GetDigItem());
 	}
 }

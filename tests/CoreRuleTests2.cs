@@ -65,7 +65,8 @@ public class CoreRuleTests2 : IDisposable
 			Assert.InRange(Count(g, "shampoo"), 1, 2);
 			Assert.InRange(Count(g, "song"), 0, 1);
 			int foodsAndToys = Count(g, "rare", "common", "toy");
-			Assert.Equal(new int[] { 1, foodsAndToys < 6 ? 1 : 0, 0 }, new int[] { Count(g, "hat"), Count(g, "mat_pink"), Count(g, "sponge", "mat_std") });
+			// a costume takes one of the two shampoo slots
+			Assert.Equal(new int[] { 2, foodsAndToys < 6 ? 1 : 0, 0 }, new int[] { Count(g, "hat", "shampoo"), Count(g, "mat_pink"), Count(g, "sponge", "mat_std") });
 			Assert.All(g.items, i => Assert.Equal(1, i.count));
 		});
 		Assert.Contains(gifts, g => Count(g, "rare", "common") == 3 && Count(g, "toy") == 3);
@@ -75,9 +76,9 @@ public class CoreRuleTests2 : IDisposable
 	}
 
 	[Fact]
-	public void GiftWithoutDiscoAndDressHasNoSongAndTwoShampoos()
+	public void GiftWithoutDiscoAndDressHasNoSongNoCostumeAndTwoShampoos()
 	{
-		Assert.All(Gifts(), g => Assert.Equal(new int[] { 0, 2 }, new int[] { Count(g, "song"), Count(g, "shampoo") }));
+		Assert.All(Gifts(), g => Assert.Equal(new int[] { 0, 0, 2 }, new int[] { Count(g, "song"), Count(g, "hat"), Count(g, "shampoo") }));
 	}
 
 	[Theory]
@@ -148,9 +149,14 @@ public class CoreRuleTests2 : IDisposable
 		Assert.Equal(0.4, control.transform.position.z, 3);
 		Frames(30);
 		Assert.True(CameraControl.IsTargetReached());
+		GameObject near = CameraControl.GetCurrentTarget().gameObject;
 		CameraControl.SetTargetGameObject(Target(new Vector3(0, 0, 17)));
 		Frames(10);
 		Assert.Equal(2.6, control.transform.position.z, 3);
+		// asked back in the middle of the fade, it goes back
+		CameraControl.SetTargetGameObject(near);
+		Frames(60);
+		Assert.Equal(1, control.transform.position.z, 3);
 	}
 
 	[Fact]

@@ -16,6 +16,11 @@ public class CoreGameSetter : Game
 	{
 		minigameID = _id;
 	}
+
+	public static void SetActiveMinigame(IMinigame _minigame)
+	{
+		activeMinigame = _minigame;
+	}
 }
 
 /// <summary>
@@ -166,6 +171,7 @@ public sealed class CoreScene : IDisposable
 		EngineHost.Frame();
 		Game.instance = null;
 		CoreGameSetter.SetRoom(Minigames.MinigameCommingSoon);
+		CoreGameSetter.SetActiveMinigame(null);
 		Map.instance = null;
 		CameraControl.instance = null;
 		FocusManager.ReleaseFocus();

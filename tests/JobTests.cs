@@ -91,6 +91,9 @@ public class JobTests
 			RoomPlay.WakeUp(game);
 			Output stroke = game.Send("down 512 384\nmove 522 384\nframes 40\nup\nframes 15\ndown 512 384");
 			Assert.True(stroke.Shows("strokebar_background"));
+			// a pause drains the bar
+			Output paused = game.Send(string.Concat(Enumerable.Repeat("move 480 384\nmove 540 384\n", 10)) + "up\nframes 90\ndown 512 384");
+			Assert.Contains(paused.Draws, d => d.StartsWith("texture strokebar_bar ") && d.Split(' ')[5].StartsWith("0x"));
 			string moves = string.Concat(Enumerable.Repeat("move 480 384\nmove 540 384\n", 72));
 			Output back = game.Send(moves + "up\nframes 60");
 			Assert.False(back.Shows("strokebar_background"));

@@ -55,6 +55,7 @@ public class MoreJobTests
 	[InlineData(6, 5)]
 	[InlineData(7, 6)]
 	[InlineData(8, 7)]
+	[InlineData(8, 3)]		// cut short, as when the app is killed while saving
 	public void SavedGameIsThereAtTheNextStart(int _version, int _parts)
 	{
 		string[] data =
@@ -69,7 +70,7 @@ public class MoreJobTests
 		};
 		using (GameProcess game = new GameProcess(_save: _version + "\n" + string.Join("\n", data.Take(_parts))))
 		{
-			game.Send("frames 5");
+			Assert.True(game.Send("frames 40").Shows("logo"));
 			string[] save = game.Quit();
 			Assert.Equal("8", save[0]);
 			int loaded = System.Math.Min(_parts, 6);
@@ -150,7 +151,9 @@ public class MoreJobTests
 		{
 			RoomPlay.WakeUp(game);
 			string painting = game.Send("where painting").Where("painting");
-			Assert.NotEqual("512 384", game.Send("tap " + painting + "\nframes 5\nwhere painting").Where("painting"));
+			Output tapped = game.Send("tap " + painting + "\nframes 5\nwhere painting");
+			Assert.NotEqual("512 384", tapped.Where("painting"));
+			Assert.Single(tapped.Log, l => l == "clicked on object with click behavior zoom to");
 			Assert.Equal("512 384", game.Send("frames 90\nwhere painting").Where("painting"));
 			Assert.NotEqual("512 384", game.Send("head 0.5 0.2\nwhere painting").Where("painting"));
 			// In another room the head still moves the view a little around the room's view, and a
@@ -268,6 +271,12 @@ public class MoreJobEngineTests
 			Assert.True(snow.particleCount > 0);
 			Frames(150);
 			Assert.False(snow.enableEmission);
+			// the debug key with the default, equal shake limits
+			Snowglobe snowglobe = globe.GetComponent<Snowglobe>();
+			snowglobe.maxShakeDiff = snowglobe.minShakeDiff;
+			EngineHost.PressKey(KeyCode.Space);
+			Frames(1);
+			Assert.True(snow.enableEmission);
 		}
 		finally
 		{

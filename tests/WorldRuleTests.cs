@@ -109,4 +109,17 @@ public class WorldDecorationTests
 			Assert.True(Steps.InRoom(game, "wash"));
 		}
 	}
+
+	[Fact]
+	public void EscapeInTheMiddleOfADecoDragCancelsIt()
+	{
+		using (GameProcess game = new GameProcess(_save: RoomPlay.Save("0|0|0|0|0|0|0|0", "2|toy_bone|2|sofa_red|1|")))
+		{
+			RoomPlay.WakeUp(game);
+			Assert.Equal("382 60", game.Send("tap 964 708\nframes 40").Tap("sofa_red"));
+			Output escaped = game.Send("down 382 60\nmove 390 75\nmove 400 100\nkey Escape\nframes 40\nmove 512 384\nup\nframes 10");
+			Assert.DoesNotContain(escaped.Log, l => l.StartsWith("Error"));
+			Assert.True(escaped.Shows("inventory_background"));
+		}
+	}
 }
