@@ -29,7 +29,7 @@ public class Deko : MonoBehaviour {
             // effect spawns per marker.
             if (onShowEffectPositions == null || onShowEffectPositions.Length < 1)
             {
-                GameObject effect = (GameObject)Instantiate(onShowEffect);
+                GameObject effect = Instantiate(onShowEffect);
                 if (effect != null)
                 {
                     effect.transform.position = this.transform.position;
@@ -39,7 +39,7 @@ public class Deko : MonoBehaviour {
             {
                 foreach (GameObject pos in onShowEffectPositions)
                 {
-                    GameObject effect = (GameObject)Instantiate(onShowEffect);
+                    GameObject effect = Instantiate(onShowEffect);
                     if (effect != null)
                     {
                         effect.transform.position = pos.transform.position;

@@ -142,7 +142,7 @@ public class Game : MonoBehaviour
 		// Objekt nicht gefunden -> eins instanzieren und unter dem gleichen Namen anmelden
 		if(activeDogObject == null)
 		{
-			activeDogObject = (GameObject)Instantiate(prefabPuppy01);
+			activeDogObject = Instantiate(prefabPuppy01);
 		}
 		activeDog = activeDogObject.GetComponent<Dog>();
 		activeDog.name = "dog";
@@ -312,7 +312,7 @@ public class Game : MonoBehaviour
 	        {
 		        line = reader.ReadToEnd();
 				string[] parts = line.Split(new char[]{'\n'});
-				int saveDataVersion = Convert.ToInt32(Convert.ToString(parts[0]));
+				int saveDataVersion = Convert.ToInt32(parts[0]);
 				
 				int seperatorPos = line.IndexOf('\n');
 				string newLine = line.Remove(0, seperatorPos + 1);
@@ -323,7 +323,7 @@ public class Game : MonoBehaviour
 					{
 						case 1:
 							// minigame tricks, progress
-							instance.progress.SetSaveData(saveDataVersion, Convert.ToString(partsNew[0]));
+							instance.progress.SetSaveData(saveDataVersion, partsNew[0]);
 							instance.items.SetSaveData(saveDataVersion, partsNew[1]);
 						break;
 						case 2:
@@ -331,7 +331,7 @@ public class Game : MonoBehaviour
 						case 4:
 						case 5:
 							// minigame tricks, progress
-							instance.progress.SetSaveData(saveDataVersion, Convert.ToString(partsNew[0]));
+							instance.progress.SetSaveData(saveDataVersion, partsNew[0]);
 							instance.items.SetSaveData(saveDataVersion, partsNew[1]);
 							Map.instance.SetSaveData(saveDataVersion, partsNew[2]);
 						break;
@@ -514,28 +514,28 @@ public class Game : MonoBehaviour
 		switch(_minigame)
 		{
 			case Minigames.MinigameSleep:
-				activeMinigameObject = (GameObject)Instantiate(instance.prefabMinigameSleep);
+				activeMinigameObject = Instantiate(instance.prefabMinigameSleep);
 			break;
 			case Minigames.MinigameStd:
-				activeMinigameObject = (GameObject)Instantiate(instance.prefabMinigameStd);
+				activeMinigameObject = Instantiate(instance.prefabMinigameStd);
 			break;
 			case Minigames.MinigameStroke:
-				activeMinigameObject = (GameObject)Instantiate(instance.prefabMinigameStroke);
+				activeMinigameObject = Instantiate(instance.prefabMinigameStroke);
 			break;
 			case Minigames.MinigameWash:
-				activeMinigameObject = (GameObject)Instantiate(instance.prefabMinigameWash);
+				activeMinigameObject = Instantiate(instance.prefabMinigameWash);
 			break;
 			case Minigames.MinigameDress:
-				activeMinigameObject = (GameObject)Instantiate(instance.prefabMinigameDress);
+				activeMinigameObject = Instantiate(instance.prefabMinigameDress);
 			break;
 			case Minigames.MinigameDisco:
-				activeMinigameObject = (GameObject)Instantiate(instance.prefabMinigameDisco);
+				activeMinigameObject = Instantiate(instance.prefabMinigameDisco);
 			break;
 			case Minigames.MinigameTrampolin:
-				activeMinigameObject = (GameObject)Instantiate(instance.prefabMinigameTrampolin);
+				activeMinigameObject = Instantiate(instance.prefabMinigameTrampolin);
 			break;
 			case Minigames.MinigameGarden:
-				activeMinigameObject = (GameObject)Instantiate(instance.prefabMinigameGarden);
+				activeMinigameObject = Instantiate(instance.prefabMinigameGarden);
 				instance.screenshotOutdated = true;
 			break;
 		}
@@ -682,7 +682,7 @@ public class Game : MonoBehaviour
 		{
 			if(_name.CompareTo(instance.prefabsParticleEffect[j].name) == 0)
 			{
-				return (GameObject)Instantiate(instance.prefabsParticleEffect[j]);
+				return Instantiate(instance.prefabsParticleEffect[j]);
 			}
 		}
 		Debug.Log("ParticleEffect" + _name + " not found!: ");
@@ -855,9 +855,9 @@ public class Game : MonoBehaviour
 		
 		int g = year % 19;
 		int c = year / 100;
-		int h = (c - (int)(c / 4) - (int)((8 * c + 13) / 25) + 19 * g + 15) % 30;
-		int i = h - (int)(h / 28) * (1 - (int)(h / 28) * (int)(29 / (h + 1)) * (int)((21 - g) / 11));
-		day = i - ((year + (int)(year / 4) + i + 2 - c + (int)(c / 4)) % 7) + 28;
+		int h = (c - c / 4 - (8 * c + 13) / 25 + 19 * g + 15) % 30;
+		int i = h - h / 28 * (1 - h / 28 * (29 / (h + 1)) * ((21 - g) / 11));
+		day = i - ((year + year / 4 + i + 2 - c + c / 4) % 7) + 28;
 		month = 3;
 		if (day > 31)
 		{

@@ -363,7 +363,7 @@ public class Inventory : MonoBehaviour
 		Vector2 pos = new Vector2(_gesture.Position.x / GuiScaling.factor - (inventoryPos.GetRect().x + offsetTab.x), (GuiScaling.realHeight - _gesture.Position.y) / GuiScaling.factor - (inventoryPos.GetRect().y + offsetTab.y));
 		if (mode != Mode.deco)
 		{
-			if ((int)activeTab < (int)ItemTab.numtabs)
+			if (activeTab < ItemTab.numtabs)
 			{
 				if (pos.x > tabs[(int)activeTab].width || pos.x < 0.0f)
 				{

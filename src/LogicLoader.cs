@@ -11,7 +11,7 @@ public class LogicLoader : MonoBehaviour
 		GameObject glob = GameObject.Find("global");		
 		if(glob == null)
 		{
-			glob = (GameObject)Instantiate(prefabGamelogic);
+			glob = Instantiate(prefabGamelogic);
 			glob.name = "global";
 			DontDestroyOnLoad(glob);
 		}
@@ -19,7 +19,7 @@ public class LogicLoader : MonoBehaviour
 		GameObject newsSystem = GameObject.Find("NewsSystem");
 		if(newsSystem == null)
 		{
-			newsSystem = (GameObject)Instantiate(prefabNewsSystem);
+			newsSystem = Instantiate(prefabNewsSystem);
 			newsSystem.name = "NewsSystem";
 		}
 	}

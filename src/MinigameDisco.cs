@@ -121,7 +121,7 @@
         {
             // Lanes sit at 1/5, 2/5, 3/5 and 4/5 of the scaled width, e.g. 200, 400, 600 and 800
             // for a width of 1000.
-            float posX = GuiScaling.realWidth / factor * ((float)((i + 1) / 5.0f));
+            float posX = GuiScaling.realWidth / factor * ((i + 1) / 5.0f);
 
             rectClickzones[i] = new UIpos
             (

@@ -264,7 +264,7 @@
             for (int i = 0, c = Game.GetDog().GetBoneCount(bone); i < c; i++)
             {
                 // instantiate the prefab
-                items[(int)bone, i] = (GameObject)Instantiate(((ItemCostume)_item).prefab);
+                items[(int)bone, i] = Instantiate(((ItemCostume)_item).prefab);
 
                 // get the bone we will attach the accesoire to
                 Transform bone_transf = Game.GetDog().GetBone(bone, i).transform;

@@ -333,10 +333,10 @@ public class MinigameGarden : IMinigame
            
             // Fill height grows as the dog nears. Example: a bar 200 high, distance 2.5 and
             // maxDistanceToShow 10 give a mask of 150.
-            int mask = Mathf.FloorToInt((float)texBar.height * (1f - distance / maxDistanceToShow));
+            int mask = Mathf.FloorToInt(texBar.height * (1f - distance / maxDistanceToShow));
             // Shifting the top down by the unfilled part makes the bar grow from the bottom, and
             // the icon rides on its top edge.
-            float offY = rectBgBar.GetRect().y + offsetBar.y + ((float)texBar.height - mask);
+            float offY = rectBgBar.GetRect().y + offsetBar.y + (texBar.height - mask);
             GUI.DrawTexture(new Rect(rectBgBar.GetRect().x + offsetBar.x, offY, texBar.width, mask), texBar);
             GUI.DrawTexture(new Rect(rectBgBar.GetRect().x + offsetIcon.x, offY + offsetIcon.y, texSymbol.width, texSymbol.height), texSymbol);
         }

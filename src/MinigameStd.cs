@@ -123,7 +123,7 @@ public class MinigameStd : IMinigame
             {
                 Game.GetDog().PlayAnimation("get_gift", false);
 
-                objectGift = (GameObject)Instantiate(prefabGift);
+                objectGift = Instantiate(prefabGift);
 
                 // The inventory is hidden while the gift is on screen; OnIdleAnimation or
                 // OnActionComplete shows it again.
@@ -245,7 +245,7 @@ public class MinigameStd : IMinigame
 
             if (_item as ItemToy)
             {
-                lastToy = (GameObject)Instantiate(((ItemToy)_item).toyObject);
+                lastToy = Instantiate(((ItemToy)_item).toyObject);
                 if (((ItemToy)_item).parentBone != DogBone.undef)
                 {
                     var goBone = Game.GetDog().GetBone(((ItemToy)_item).parentBone);

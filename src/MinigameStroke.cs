@@ -68,7 +68,7 @@ public class MinigameStroke : IMinigame
     {
         Init();
 
-        strokeParticleInstance = (GameObject)Instantiate(strokeParticlePrefab);
+        strokeParticleInstance = Instantiate(strokeParticlePrefab);
         strokeParticleSystem = strokeParticleInstance.GetComponent<ParticleSystem>();
         strokeParticleSystem.gameObject.SetActive(true);
         strokeParticleSystem.enableEmission = false;
@@ -297,7 +297,7 @@ public class MinigameStroke : IMinigame
         }
 
         // Averages the last 20 samples, with frames without movement counting as zero.
-        return _speed / (float)fingerDeltas.Length;
+        return _speed / fingerDeltas.Length;
     }
 
     private void AddFingerDelta(float _delta)

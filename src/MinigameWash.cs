@@ -269,7 +269,7 @@ public class MinigameWash : IMinigame
 					maxWashDuration = wetDuration;
 					if (wetParticlePrefab != null)
 					{
-						actParticleInstance = (GameObject)Instantiate(wetParticlePrefab);
+						actParticleInstance = Instantiate(wetParticlePrefab);
 					}
 					Game.GetDog().PlayAnimation(wetAnimation, true);
 				}
@@ -284,11 +284,11 @@ public class MinigameWash : IMinigame
 					// A shampoo with its own effect replaces the default scrub particles.
 					if (usedShampoo != null && usedShampoo.particlePrefab != null)
 					{
-						actParticleInstance = (GameObject)Instantiate(usedShampoo.particlePrefab);
+						actParticleInstance = Instantiate(usedShampoo.particlePrefab);
 					}
 					else if (scrubParticlePrefab != null)
 					{
-						actParticleInstance = (GameObject)Instantiate(scrubParticlePrefab);
+						actParticleInstance = Instantiate(scrubParticlePrefab);
 					}
 					Game.GetDog().PlayAnimation(scrubAnimation, true);
 				}
@@ -302,7 +302,7 @@ public class MinigameWash : IMinigame
 					maxWashDuration = dryDuration;
 					if (dryParticlePrefab != null)
 					{
-						actParticleInstance = (GameObject)Instantiate(dryParticlePrefab);
+						actParticleInstance = Instantiate(dryParticlePrefab);
 					}
 					Game.GetDog().PlayAnimation(dryAnimation, true);
 				}

@@ -225,7 +225,7 @@ public class Progress : MonoBehaviour
 		if(_progress) {
 			//Progress bar
 			GUI.DrawTexture(new Rect(offsetProgressBG.x, offsetProgressBG.y, progressBG.width, progressBG.height), progressBG);
-			GUI.DrawTexture(new Rect(offsetProgressBG.x + offsetProgressBar.x, offsetProgressBG.y + offsetProgressBar.y, (visibleXp / (float)GetNeedeXpForNextGift()) * progressBar.width, progressBar.height), progressBar, ScaleMode.StretchToFill);
+			GUI.DrawTexture(new Rect(offsetProgressBG.x + offsetProgressBar.x, offsetProgressBG.y + offsetProgressBar.y, (visibleXp / GetNeedeXpForNextGift()) * progressBar.width, progressBar.height), progressBar, ScaleMode.StretchToFill);
 
 			//Gifts
 			GUI.Label(new Rect(offsetProgressBG.x + offsetGiftCounter.x, offsetProgressBG.y + offsetGiftCounter.y, styleGiftCounter.fixedWidth, styleGiftCounter.fixedHeight), numGiftsCollected.ToString(), styleGiftCounter);
@@ -278,7 +278,7 @@ public class Progress : MonoBehaviour
 			string[] data = _in.Split('|');
 
 			xp = Convert.ToInt32(data[0]);
-			visibleXp = (float)xp;
+			visibleXp = xp;
 			numGiftsCollected = Convert.ToInt32(data[1]);
 			SetGiftOutstanding(Convert.ToInt32(data[2]));
 			// Needs are read from index 3 onward, so a string with more than five needs would
