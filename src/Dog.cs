@@ -13,9 +13,9 @@ public class BoneInfo
 public class Dog : MonoBehaviour
 {
     /// <summary>
-    /// Indexed by (int)DogBone. Start expects exactly 21 entries, each with boneNames set.
+    /// Indexed by (int)DogBone. Start expects exactly numBones entries, each with boneNames set.
     /// </summary>
-    public BoneInfo[] boneInfos = new BoneInfo[21];
+    public BoneInfo[] boneInfos = new BoneInfo[(int)DogBone.numBones];
     public float loopFadeDuration = 0.15f;
 
     private bool wantsToStart;
@@ -53,7 +53,7 @@ public class Dog : MonoBehaviour
     {
         trans = transform;
 
-        for(int i = 0; i < 21; i++)
+        for(int i = 0; i < (int)DogBone.numBones; i++)
         {
             int size = boneInfos[i].boneNames.Length;
             boneInfos[i].bones = new GameObject[size];

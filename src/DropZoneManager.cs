@@ -33,8 +33,8 @@ public class DropZoneManager : MonoBehaviour {
     public bool showZonesInEditor;
 
     private static DropZoneManager instance;
-    private List<DropZoneInfo>[] dropzones = new List<DropZoneInfo>[10];
-    private float[] randMax = new float[10] ;
+    private List<DropZoneInfo>[] dropzones = new List<DropZoneInfo>[(int)Minigames.numMinigames];
+    private float[] randMax = new float[(int)Minigames.numMinigames];
 
     void Start()
     {
@@ -119,8 +119,8 @@ public class DropZoneManager : MonoBehaviour {
         float dx = 0.5f * Random.Range(-_info.size.x, _info.size.x);
         float dz = 0.5f * Random.Range(-_info.size.z, _info.size.z);
 
-        float sin = Mathf.Sin(0.017453292f * _info.rotation);
-        float cos = Mathf.Cos(0.017453292f * _info.rotation);
+        float sin = Mathf.Sin(Mathf.Deg2Rad * _info.rotation);
+        float cos = Mathf.Cos(Mathf.Deg2Rad * _info.rotation);
 
         Vector3 result = new Vector3(
             dx * cos - dz * sin + _info.position.x,

@@ -703,7 +703,7 @@ public class Inventory : MonoBehaviour
 			instance.activeTab = _tab;
 			SetOffset(0);
 			// Tabs past numtabs have no picture, so the main tab picture is used.
-			if ((int)instance.activeTab > 5)
+			if (instance.activeTab > ItemTab.numtabs)
 			{
 				instance.pictureTab = instance.tabs[0];
 			}

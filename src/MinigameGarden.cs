@@ -281,9 +281,9 @@ public class MinigameGarden : IMinigame
                 actSpeed = Mathf.Clamp(actSpeed + dogAcceleration * Time.deltaTime, actSpeed, targetSpeed);
 
             float actDirection = Game.GetDog().transform.eulerAngles.y;
-            // Turns the screen-plane move vector into a yaw angle, with 57.29578 converting
-            // radians to degrees. Example: moveVector (0, 1) gives 0 degrees, and (1, 0) gives 90.
-            dogDirection = 90f + -Mathf.Atan2(moveVector.y, moveVector.x) * 57.29578f;
+            // Turns the screen-plane move vector into a yaw angle in degrees. Example: moveVector
+            // (0, 1) gives 0 degrees, and (1, 0) gives 90.
+            dogDirection = 90f + -Mathf.Atan2(moveVector.y, moveVector.x) * Mathf.Rad2Deg;
 
             // Unwraps the current angle so the turn takes the short way round instead of spinning
             // past 180 degrees.

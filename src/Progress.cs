@@ -73,10 +73,10 @@ public class Progress : MonoBehaviour
 	/// <summary>
 	/// Indexed by XPType. Index 0 is never read by AddXP or given a maximum.
 	/// </summary>
-	private int[]		needs						= new int[5];
-	private int[]		needsMax					= new int[5];
-	private Texture2D[]	texNeeds					= new Texture2D[5];
-	private Texture2D[]	texNeedsOK					= new Texture2D[5];
+	private int[]		needs						= new int[(int)XPType.numXPTypes];
+	private int[]		needsMax					= new int[(int)XPType.numXPTypes];
+	private Texture2D[]	texNeeds					= new Texture2D[(int)XPType.numXPTypes];
+	private Texture2D[]	texNeedsOK					= new Texture2D[(int)XPType.numXPTypes];
 
 	private float		factor;
 	private int			trackXP						= 0;
@@ -133,7 +133,7 @@ public class Progress : MonoBehaviour
 		bool inPair = false;
 
 		//Do we start a motion that only shows the achieved progress
-		for(int i=1; i < 5; i++) {
+		for(int i=1; i < (int)XPType.numXPTypes; i++) {
 			if(i == (int)_type) {
 				if(needs[i] >= needsMax[i]) {
 					inPair = true;
@@ -153,7 +153,7 @@ public class Progress : MonoBehaviour
 		//Do we reached a pair of needs
 		if(inPair) {
 			// For a pair, all needs are cut to 75 percent, for example 20 becomes 15.
-			for(int i=1; i < 5; i++)
+			for(int i=1; i < (int)XPType.numXPTypes; i++)
 				needs[i] = Mathf.FloorToInt(needs[i] * 0.75f);
 		}
 
