@@ -111,51 +111,51 @@ public class FlyingItemManager : MonoBehaviour
 
     public static void DropItem(string _id, Sprite _sprite, Vector3 posStart, Minigames _room)
     {
-        GameObject ob = Instantiate(instance.prefabItem);
+        GameObject go = Instantiate(instance.prefabItem);
 
-        if (ob != null)
+        if (go != null)
         {
-            ItemSprite x = ob.GetComponent<ItemSprite>();
+            ItemSprite itemSprite = go.GetComponent<ItemSprite>();
 
-            x.Setup(_id, _sprite, posStart, _room);
-            itemSprites.Add(x);
+            itemSprite.Setup(_id, _sprite, posStart, _room);
+            itemSprites.Add(itemSprite);
         }
     }
 
     public static void DropItem(string _id, Sprite _sprite, Vector3 posStart, Minigames _room, int _indexDropZone, bool _staticDeco)
     {
-        GameObject ob = Instantiate(instance.prefabItem);
+        GameObject go = Instantiate(instance.prefabItem);
 
-        if (ob != null)
+        if (go != null)
         {
-            ItemSprite x = ob.GetComponent<ItemSprite>();
+            ItemSprite itemSprite = go.GetComponent<ItemSprite>();
 
-            x.Setup(_id, _sprite, posStart, _room, _indexDropZone, _staticDeco);
-            itemSprites.Add(x);
+            itemSprite.Setup(_id, _sprite, posStart, _room, _indexDropZone, _staticDeco);
+            itemSprites.Add(itemSprite);
         }
     }
 
     public static void DropItemGarden(string _id, Sprite _sprite, Vector3 posStart)
     {
-        GameObject ob = Instantiate(instance.prefabItem);
+        GameObject go = Instantiate(instance.prefabItem);
 
-        if (ob != null)
+        if (go != null)
         {
-            ItemSprite x = ob.GetComponent<ItemSprite>();
+            ItemSprite itemSprite = go.GetComponent<ItemSprite>();
 
-            x.SetupGarden(_id, _sprite, posStart);
-            itemSprites.Add(x);
+            itemSprite.SetupGarden(_id, _sprite, posStart);
+            itemSprites.Add(itemSprite);
         }
     }
 
     /// <summary>
     /// Items stay across rooms. Each item decides if it shows in the room that is starting.
     /// </summary>
-    public static void OnMinigameStart(Minigames _minigames)
+    public static void OnMinigameStart(Minigames _minigame)
     {
         foreach(ItemSprite item in itemSprites)
         {
-            item.CheckVisibility(_minigames);
+            item.CheckVisibility(_minigame);
         }
     }
 }

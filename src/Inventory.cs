@@ -724,12 +724,12 @@ public class Inventory : MonoBehaviour
 		GuiScaling.SetScaling();
 		Vector2 target = GetFlyTarget();
 		Vector2 decoBtnPos = HUD.GetRectBtnDeco().center;
-		foreach (CollectedItem cItm in collectedItems)
+		foreach (CollectedItem collectedItem in collectedItems)
 		{
 			// Deco items collected outside deco mode fly to the deco button, not the bar.
-			Vector2 pos = Vector2.Lerp(cItm.start, cItm.data is ItemUserDeco && mode != Mode.deco ? decoBtnPos : target, cItm.counter);
-			Rect itemRect = new Rect(pos.x - 0.5f * cItm.data.sprite.texture.width, pos.y - 0.5f * cItm.data.sprite.texture.height, cItm.data.sprite.texture.width, cItm.data.sprite.texture.height);
-			GUI.DrawTexture(itemRect, cItm.data.sprite.texture);
+			Vector2 pos = Vector2.Lerp(collectedItem.start, collectedItem.data is ItemUserDeco && mode != Mode.deco ? decoBtnPos : target, collectedItem.counter);
+			Rect itemRect = new Rect(pos.x - 0.5f * collectedItem.data.sprite.texture.width, pos.y - 0.5f * collectedItem.data.sprite.texture.height, collectedItem.data.sprite.texture.width, collectedItem.data.sprite.texture.height);
+			GUI.DrawTexture(itemRect, collectedItem.data.sprite.texture);
 		}
 		if (inventoryPos.IsVisible())
 		{		

@@ -175,46 +175,46 @@ public class Items : MonoBehaviour
 	// PUBLIC METHODS
 	//===========================================================================================
 	static public InteractionItem AddToInventory(string _id, int _count) {
-		InteractionItem iItemData = null;
+		InteractionItem itemData = null;
 
 		foreach(InteractionItem item in instance.itemsAll){
 			if(_id.CompareTo(item.id) == 0) {
-				 iItemData = item;
+				 itemData = item;
 				 break;
 			}
 		}
 
-		if(iItemData != null) {
-			if(iItemData is ItemCostume && ((ItemCostume)iItemData).prefab == null)
+		if(itemData != null) {
+			if(itemData is ItemCostume && ((ItemCostume)itemData).prefab == null)
 				return null;
 
 			// An existing entry is updated in place, so an id appears in the inventory at most
 			// once.
 			for(int i = instance.itemsInventory.Count-1; i >= 0; i--) {
-				if(iItemData == instance.itemsInventory[i].item) {
+				if(itemData == instance.itemsInventory[i].item) {
 					instance.itemsInventory[i].count += _count;
 					if(instance.itemsInventory[i].count < 0) {
 						instance.itemsInventory[i].count = 0;
 					} else if(!instance.itemsInventory[i].item.consumable && instance.itemsInventory[i].count > 0) {
 						instance.itemsInventory[i].count = 1;
 					}
-					if(iItemData is ItemUserDeco)
+					if(itemData is ItemUserDeco)
 						instance.UpdateDecoProRoom();
-					return iItemData;	
+					return itemData;	
 				}
 			}
 
 			// to prevent object remove bug switch to default after remove
-			if (iItemData is ItemUserDeco && !(iItemData.id.LastIndexOf("_std") >= 0)) {
-				string defaultId = iItemData.id.Remove(iItemData.id.LastIndexOf("_"));
+			if (itemData is ItemUserDeco && !(itemData.id.LastIndexOf("_std") >= 0)) {
+				string defaultId = itemData.id.Remove(itemData.id.LastIndexOf("_"));
 				defaultId += "_std";
 				AddToInventory(defaultId, 1);
 			}
 
-			instance.itemsInventory.Add(new InventoryItem(iItemData, _count));
-			if(iItemData is ItemUserDeco)
+			instance.itemsInventory.Add(new InventoryItem(itemData, _count));
+			if(itemData is ItemUserDeco)
 				instance.UpdateDecoProRoom();
-			return iItemData;
+			return itemData;
 		}
 		return null;
 	}

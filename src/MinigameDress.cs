@@ -123,8 +123,8 @@
         Camera.main.cullingMask &= ~(1 << (LayerMask.NameToLayer("UI") & 31));
         Game.instance.screenshotCanvas.SetActive(false);
 
-        Flashlight fl = (Flashlight)GetComponent(typeof(Flashlight));
-        fl.Show();
+        Flashlight flashlight = (Flashlight)GetComponent(typeof(Flashlight));
+        flashlight.Show();
     }
 
     void OnGUI()
@@ -267,16 +267,16 @@
                 items[(int)bone, i] = Instantiate(((ItemCostume)_item).prefab);
 
                 // get the bone we will attach the accesoire to
-                Transform bone_transf = Game.GetDog().GetBone(bone, i).transform;
+                Transform boneTransform = Game.GetDog().GetBone(bone, i).transform;
 
                 // set pos/rot of new GO to match the bone
-                items[(int)bone, i].transform.position = bone_transf.position;
+                items[(int)bone, i].transform.position = boneTransform.position;
                 // Matching position and rotation before parenting keeps the item placed on the
                 // bone.
-                items[(int)bone, i].transform.rotation = bone_transf.rotation;
+                items[(int)bone, i].transform.rotation = boneTransform.rotation;
 
                 // attach it birdly to the bone!
-                items[(int)bone, i].transform.parent = bone_transf.transform;
+                items[(int)bone, i].transform.parent = boneTransform.transform;
             }
 
             numActions++;

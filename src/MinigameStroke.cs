@@ -159,10 +159,10 @@ public class MinigameStroke : IMinigame
                 {
                     if (cameraPosition3.Length > 0)
                     {
-                        GameObject goCamposSlider = GameObject.Find(cameraPosition3);
-                        if (goCamposSlider != null)
+                        GameObject goCampos = GameObject.Find(cameraPosition3);
+                        if (goCampos != null)
                         {
-                            CameraControl.SetTargetGameObject(goCamposSlider);
+                            CameraControl.SetTargetGameObject(goCampos);
                         }
                     }
 
@@ -182,10 +182,10 @@ public class MinigameStroke : IMinigame
                 {
                     if (cameraPosition2.Length > 0)
                     {
-                        GameObject goCamposleopard = GameObject.Find(cameraPosition2);
-                        if (goCamposleopard != null)
+                        GameObject goCampos = GameObject.Find(cameraPosition2);
+                        if (goCampos != null)
                         {
-                            CameraControl.SetTargetGameObject(goCamposleopard);
+                            CameraControl.SetTargetGameObject(goCampos);
                         }
                     }
 
@@ -290,14 +290,14 @@ public class MinigameStroke : IMinigame
 
     private float GetFingerSpeed()
     {
-        float _speed = 0;
+        float speed = 0;
         for (int i = 0; i < fingerDeltas.Length; ++i)
         {
-            _speed += fingerDeltas[i];
+            speed += fingerDeltas[i];
         }
 
         // Averages the last 20 samples, with frames without movement counting as zero.
-        return _speed / fingerDeltas.Length;
+        return speed / fingerDeltas.Length;
     }
 
     private void AddFingerDelta(float _delta)

@@ -165,8 +165,8 @@ public class Progress : MonoBehaviour
 		GameObject go = new GameObject();
 		FlyingXP flyingXP = go.AddComponent<FlyingXP>();
 
-		Vector2 _flyOut = Game.WorldToScreenPoint(Game.GetDog().GetBone(DogBone.head).transform.position);
-		_flyOut.y += offsetFlyingXP;
+		Vector2 flyOut = Game.WorldToScreenPoint(Game.GetDog().GetBone(DogBone.head).transform.position);
+		flyOut.y += offsetFlyingXP;
 
 		// While an unserved need is showing, the xp is withheld and only the need icon flies.
 		if(tex == null || inPair) {
@@ -197,9 +197,9 @@ public class Progress : MonoBehaviour
 		}
 
 		if (tex == null)
-			flyingXP.Setup(_xp, _flyOut, wayFlyingXP, timeFlyingXP, styleStar);
+			flyingXP.Setup(_xp, flyOut, wayFlyingXP, timeFlyingXP, styleStar);
 		else
-			flyingXP.Setup(_flyOut, wayFlyingXP, timeFlyingXP, tex);
+			flyingXP.Setup(flyOut, wayFlyingXP, timeFlyingXP, tex);
 	}
 
 	//If we collected a gift we reset date for the huge photo hint and
@@ -295,9 +295,9 @@ public class Progress : MonoBehaviour
 	//===========================================================================================
 	// PRIVATE METHODS
 	//===========================================================================================
-	private void SetGiftOutstanding(int _isOutstanding) {
-		if(giftOutstanding != _isOutstanding) {
-			giftOutstanding = _isOutstanding;
+	private void SetGiftOutstanding(int _giftOutstanding) {
+		if(giftOutstanding != _giftOutstanding) {
+			giftOutstanding = _giftOutstanding;
 			
 			if(giftOutstanding > 0) {
 				GetComponent<AudioSource>().PlayOneShot(soundBell);
