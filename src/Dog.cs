@@ -43,10 +43,7 @@ public class Dog : MonoBehaviour
 
         animQueue = (AnimationQueue)FindObjectOfType(typeof(AnimationQueue));
 
-        GameObject r = GameObject.Find("root");
-
-        SkinnedMeshRenderer sm = r.GetComponent<SkinnedMeshRenderer>();
-        sm.quality = SkinQuality.Bone2;
+        GameObject.Find("root").GetComponent<SkinnedMeshRenderer>().quality = SkinQuality.Bone2;
     }
 
 	void Start ()
@@ -136,9 +133,7 @@ public class Dog : MonoBehaviour
     private bool IsFingerOverDog(Vector2 _fingerPos)
     {
         GameObject go = ClickRayCast.GetObjectUnderPoint((int)_fingerPos.x, (int)_fingerPos.y);
-        bool result = go == this.gameObject;
-
-        return result;
+        return go == this.gameObject;
     }
 
     /// <summary>

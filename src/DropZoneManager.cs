@@ -122,13 +122,11 @@ public class DropZoneManager : MonoBehaviour {
         float sin = Mathf.Sin(Mathf.Deg2Rad * _info.rotation);
         float cos = Mathf.Cos(Mathf.Deg2Rad * _info.rotation);
 
-        Vector3 result = new Vector3(
+        return new Vector3(
             dx * cos - dz * sin + _info.position.x,
             _info.position.y,
             dz * cos + dx * sin + _info.position.z
             );
-
-        return result;
     }
 
     public static void AddDropZone(int _index, Minigames _room, Transform _transform)

@@ -147,9 +147,7 @@ public class Game : MonoBehaviour
 		activeDog = activeDogObject.GetComponent<Dog>();
 		activeDog.name = "dog";
 		
-		GameObject tmp = GameObject.Find("root");
-		SkinnedMeshRenderer tmpMeshRenderer = tmp.GetComponent<SkinnedMeshRenderer>();
-		tmpMeshRenderer.quality = SkinQuality.Bone2;
+		GameObject.Find("root").GetComponent<SkinnedMeshRenderer>().quality = SkinQuality.Bone2;
 		
 		// Delete FPS script
 		Destroy(GameObject.Find("MainCamera").GetComponent<HUDFPS>());
@@ -395,22 +393,22 @@ public class Game : MonoBehaviour
 			writer.Write("8\n");
 	
 			// minigame stuff in first line, seperatet by \n
-			string tmp = string.Empty;		
-			tmp += instance.progress.GetSaveData();
-			tmp += "\n";
-			tmp += instance.items.GetSaveData();
-			tmp += "\n";
-			tmp += Map.instance.GetSaveData();
-			tmp += "\n";
-			tmp += SpecialGiftManager.GetSaveData();
-			tmp += "\n";
-			tmp += DekoManager.GetSaveData();
-			tmp += "\n";
-			tmp += UserDecoManager.GetSaveData();
-			tmp += "\n";
-			tmp += playTime.ToString(System.Globalization.CultureInfo.InvariantCulture);
+			string data = string.Empty;		
+			data += instance.progress.GetSaveData();
+			data += "\n";
+			data += instance.items.GetSaveData();
+			data += "\n";
+			data += Map.instance.GetSaveData();
+			data += "\n";
+			data += SpecialGiftManager.GetSaveData();
+			data += "\n";
+			data += DekoManager.GetSaveData();
+			data += "\n";
+			data += UserDecoManager.GetSaveData();
+			data += "\n";
+			data += playTime.ToString(System.Globalization.CultureInfo.InvariantCulture);
 			
-			writer.Write(tmp);
+			writer.Write(data);
 			
 		Debug.LogWarning("Saving finished");
         }
@@ -632,9 +630,8 @@ public class Game : MonoBehaviour
 				instance.activeDogObject.transform.localScale = obj.transform.localScale;
 			}
 
-			GameObject mm = GameObject.Find(activeMinigame.dogPosition);
-			if(mm != null)
-				activeMinigame.transform.position = mm.transform.position;
+			if(obj != null)
+				activeMinigame.transform.position = obj.transform.position;
 		}
 		
 		if(instance.screenshotOutdated)	// do not trigger multiple screenshots in one picframe
@@ -753,10 +750,10 @@ public class Game : MonoBehaviour
 			// Erst wird der zu verändernde Renderer gesucht.
 			
 			// Datei am Gerät öffnen und Textur laden.
-			string CompleteFilePath = Game.GetPath(Defines.ScreenshotFileName);
-			if (System.IO.File.Exists(CompleteFilePath))
+			string completeFilePath = Game.GetPath(Defines.ScreenshotFileName);
+			if (System.IO.File.Exists(completeFilePath))
 			{
-				byte[] picData = System.IO.File.ReadAllBytes(CompleteFilePath);
+				byte[] picData = System.IO.File.ReadAllBytes(completeFilePath);
 				Texture2D texture = new Texture2D(2,2);
 				texture.LoadImage(picData);
 				obj.transform.GetComponent<Renderer>().material.mainTexture = texture;

@@ -79,7 +79,6 @@ public class ItemSprite : MonoBehaviour
 		startPos = _startPos;
 		// SetupGarden never sets the zenith, so garden items must not take the flying branch of
 		// Update.
-		startPos.y = startPos.y;
 		targetPos = startPos;
 		transform.position = startPos;
 		// The slight 1.01 enlargement is the final size that Update grows toward.
@@ -113,22 +112,22 @@ public class ItemSprite : MonoBehaviour
 			//horizontal
 			float progress = counter/flyDuration; //0.0f - 1.0f
 			
-			Vector3 temp = Vector3.Lerp(startPos, targetPos, progress);
+			Vector3 position = Vector3.Lerp(startPos, targetPos, progress);
 			//vertical
 			if(progress <= 0.5f) //Go up to the zenith
 			{
 				// Sin of progress times pi reaches 1 at progress 0.5, so the rising half ends
 				// exactly at the zenith.
-				temp.y = startPos.y + Mathf.Sin(progress * Mathf.PI) * flyHeight;
+				position.y = startPos.y + Mathf.Sin(progress * Mathf.PI) * flyHeight;
 			}
 			else //Go down the the target point
 			{
 				// For progress above 0.5 the sine falls back to 0 at 1.0, so the item lands
 				// exactly on the target height.
-				temp.y = targetPos.y + Mathf.Sin(progress * Mathf.PI) * (zenith-targetPos.y);
+				position.y = targetPos.y + Mathf.Sin(progress * Mathf.PI) * (zenith-targetPos.y);
 			}
 			
-			transform.position = temp;
+			transform.position = position;
 		}
 	}
 	
@@ -136,13 +135,13 @@ public class ItemSprite : MonoBehaviour
 	/// The title screen hides all item sprites, the garden shows only garden items, and every
 	/// other minigame shows only non-garden items.
 	/// </summary>
-	public void CheckVisibility(Minigames _minigames)
+	public void CheckVisibility(Minigames _minigame)
 	{
-		if(_minigames == Minigames.MinigameSleep)
+		if(_minigame == Minigames.MinigameSleep)
 		{
 			gameObject.SetActive(false);
 		}
-		else if(_minigames == Minigames.MinigameGarden)
+		else if(_minigame == Minigames.MinigameGarden)
 		{
 			gameObject.SetActive(minigame == Minigames.MinigameGarden);
 		}

@@ -581,9 +581,6 @@
         if (_event.Finger.Index != 0)
             return;
 
-        if (_event.Finger.Index != 0)
-            return;
-
         if (state != State.dance)
             return;
 
@@ -674,12 +671,12 @@
                             }
 
                             //spawn new bursting symbol
-                            BurstingDanceSymbol b = new BurstingDanceSymbol();
-                            b.position = new Vector2(movingSymbols[j].rect.x + movingSymbols[j].rect.width * 0.5f, movingSymbols[j].rect.y + movingSymbols[j].rect.height * 0.5f);
-                            b.texture = movingSymbols[j].texture;
-                            b.counter = 0;
-                            b.type = hit;
-                            burstingSymbols.Add(b);
+                            BurstingDanceSymbol burst = new BurstingDanceSymbol();
+                            burst.position = new Vector2(movingSymbols[j].rect.x + movingSymbols[j].rect.width * 0.5f, movingSymbols[j].rect.y + movingSymbols[j].rect.height * 0.5f);
+                            burst.texture = movingSymbols[j].texture;
+                            burst.counter = 0;
+                            burst.type = hit;
+                            burstingSymbols.Add(burst);
 
                             movingSymbols.RemoveAt(j);
 

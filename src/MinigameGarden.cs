@@ -226,8 +226,8 @@ public class MinigameGarden : IMinigame
         Inventory.Show(false, Inventory.Mode.standard);
 
         showHint = true;
-        float OffsetY = GuiScaling.scaledHeight - texBarBg.height;
-        rectBgBar = new UIpos(new Rect(GuiScaling.scaledWidth - texBarBg.width, OffsetY, texBarBg.width, texBarBg.height),new Rect(GuiScaling.scaledWidth - texBarBg.width, GuiScaling.scaledHeight, texBarBg.width, texBarBg.height), 3f);
+        float offsetY = GuiScaling.scaledHeight - texBarBg.height;
+        rectBgBar = new UIpos(new Rect(GuiScaling.scaledWidth - texBarBg.width, offsetY, texBarBg.width, texBarBg.height),new Rect(GuiScaling.scaledWidth - texBarBg.width, GuiScaling.scaledHeight, texBarBg.width, texBarBg.height), 3f);
         rectHint = new Rect((GuiScaling.scaledHeight - texHint.height) * 0.25f + offsetHint.x, (GuiScaling.scaledHeight - texHint.height) * 0.5f + offsetHint.y, texHint.width, texHint.height);
 
         // SkipFade is called on both sides of the retarget so the camera jumps to the new position
@@ -707,7 +707,7 @@ public class MinigameGarden : IMinigame
             diff = actPosition - newTargetTransform.position;
             sqrDist = Vector3.SqrMagnitude(diff);
 
-            if (sqrDist >= minDist && sqrDist >= minDist)
+            if (sqrDist >= minDist)
                 break;
         }
 
