@@ -6,7 +6,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One short test a job of the game (jobs 11 to 20), each from the start with a player's input.
+/// One short test a job of the game, from the trampoline to the small parts, each from the start
+/// with a player's input.
 /// </summary>
 public class MoreJobTests
 {
@@ -206,8 +207,8 @@ public class MoreJobTests
 }
 
 /// <summary>
-/// The parts of jobs 17, 19 and 20 whose effect the program doesn't print, or that nothing in the
-/// game calls, tried in a small world of their own.
+/// The parts of the seasons, the camera and the small parts whose effect the program doesn't print,
+/// or that nothing in the game calls, tried in a small world of their own.
 /// </summary>
 [Collection("engine")]
 public class MoreJobEngineTests

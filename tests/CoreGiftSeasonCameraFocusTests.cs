@@ -5,10 +5,11 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// More rules the jobs rest on, in-process with the engine stand-in.
+/// The rules of gifts, seasons, decorations, the camera, the garden's moves, the focus and the map,
+/// in-process with the engine stand-in.
 /// </summary>
 [Collection("engine")]
-public class CoreRuleTests2 : IDisposable
+public class CoreGiftSeasonCameraFocusTests : IDisposable
 {
 	private readonly CoreScene scene = new CoreScene();
 
