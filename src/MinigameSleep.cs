@@ -59,7 +59,7 @@ public class MinigameSleep : IMinigame {
         Game.SetInteractionAllowed(true);
         Inventory.Show(false, Inventory.Mode.standard);
 
-        sleepParticleInstance = (GameObject)Object.Instantiate(sleepParticlePrefab, Game.GetDog().transform.position, Game.GetDog().transform.rotation);
+        sleepParticleInstance = Object.Instantiate(sleepParticlePrefab, Game.GetDog().transform.position, Game.GetDog().transform.rotation);
         sleepParticleSystem = sleepParticleInstance.GetComponent<ParticleSystem>();
         sleepParticleSystem.gameObject.SetActive(true);
         sleepParticleSystem.enableEmission = true;

@@ -75,6 +75,8 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
 
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
+
         public static Object Instantiate(Object original)
         {
             Transform t = (original as GameObject)?.transform ?? ((Component)original).transform;
