@@ -18,14 +18,6 @@ public class CoreGiftSeasonCameraFocusTests : IDisposable
 		scene.Dispose();
 	}
 
-	private static void Frames(int _count)
-	{
-		for (int i = 0; i < _count; i++)
-		{
-			EngineHost.Frame();
-		}
-	}
-
 	private static List<IItemData> GiftItems()
 	{
 		ItemFood common = CoreScene.Item<ItemFood>("common", true);
@@ -146,17 +138,17 @@ public class CoreGiftSeasonCameraFocusTests : IDisposable
 	{
 		CameraControl control = CameraAt(Vector3.zero);
 		CameraControl.SetTargetGameObject(Target(new Vector3(0, 0, 1)));
-		Frames(10);
+		CoreScene.Frames(10);
 		Assert.Equal(0.4, control.transform.position.z, 3);
-		Frames(30);
+		CoreScene.Frames(30);
 		Assert.True(CameraControl.IsTargetReached());
 		GameObject near = CameraControl.GetCurrentTarget().gameObject;
 		CameraControl.SetTargetGameObject(Target(new Vector3(0, 0, 17)));
-		Frames(10);
+		CoreScene.Frames(10);
 		Assert.Equal(2.6, control.transform.position.z, 3);
 		// asked back in the middle of the fade, it goes back
 		CameraControl.SetTargetGameObject(near);
-		Frames(60);
+		CoreScene.Frames(60);
 		Assert.Equal(1, control.transform.position.z, 3);
 	}
 
@@ -166,14 +158,14 @@ public class CoreGiftSeasonCameraFocusTests : IDisposable
 		CameraControl control = CameraAt(Vector3.zero);
 		Assert.Equal(1, control.GetOverviewFactor());
 		CameraControl.SetTargetGameObject(Target(new Vector3(0, 0, 4)));
-		Frames(10);
+		CoreScene.Frames(10);
 		Assert.Equal(0.8, control.GetOverviewFactor(), 3);
-		Frames(50);
+		CoreScene.Frames(50);
 		Assert.Equal(0, control.GetOverviewFactor());
 		control.Overview();
-		Frames(10);
+		CoreScene.Frames(10);
 		Assert.Equal(0.2, control.GetOverviewFactor(), 3);
-		Frames(50);
+		CoreScene.Frames(50);
 		Assert.Equal(1, control.GetOverviewFactor());
 	}
 

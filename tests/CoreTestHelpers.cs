@@ -145,6 +145,14 @@ public sealed class CoreScene : IDisposable
 		}
 	}
 
+	public static void Frames(int _count)
+	{
+		for (int i = 0; i < _count; i++)
+		{
+			EngineHost.Frame();
+		}
+	}
+
 	public static T Item<T>(string _id, bool _consumable, Season _season = Season.undef) where T : InteractionItem, new()
 	{
 		T item = new T();

@@ -213,14 +213,6 @@ public class MoreJobTests
 [Collection("engine")]
 public class MoreJobEngineTests
 {
-	private static void Frames(int _count)
-	{
-		for (int i = 0; i < _count; i++)
-		{
-			EngineHost.Frame();
-		}
-	}
-
 	private static void DestroyAll(params GameObject[] _objects)
 	{
 		foreach (GameObject go in _objects)
@@ -261,22 +253,22 @@ public class MoreJobEngineTests
 		ParticleSystem snow = globe.GetComponent<ParticleSystem>();
 		try
 		{
-			Frames(150);
+			CoreScene.Frames(150);
 			Assert.Equal(0, snow.particleCount);
 			for (int i = 0; i < 10; i++)
 			{
 				EngineHost.SetAcceleration(new Vector3(i % 2 == 0 ? 1.5f : -1.5f, 0, -1));
-				Frames(1);
+				CoreScene.Frames(1);
 			}
 			EngineHost.SetAcceleration(new Vector3(0, 0, -1));
 			Assert.True(snow.particleCount > 0);
-			Frames(150);
+			CoreScene.Frames(150);
 			Assert.False(snow.enableEmission);
 			// the debug key with the default, equal shake limits
 			Snowglobe snowglobe = globe.GetComponent<Snowglobe>();
 			snowglobe.maxShakeDiff = snowglobe.minShakeDiff;
 			EngineHost.PressKey(KeyCode.Space);
-			Frames(1);
+			CoreScene.Frames(1);
 			Assert.True(snow.enableEmission);
 		}
 		finally
@@ -306,14 +298,14 @@ public class MoreJobEngineTests
 		try
 		{
 			fixedCamera.Activate(true);
-			Frames(60);
+			CoreScene.Frames(60);
 			Assert.True(Vector3.Distance(spot.transform.position, cam.transform.position) < 0.001f);
 			fixedCamera.Deactivate(false);
 			Assert.True(Vector3.Distance(Vector3.zero, cam.transform.position) < 0.001f);
 			fixedCamera.Activate(false);
 			Assert.True(Vector3.Distance(spot.transform.position, cam.transform.position) < 0.001f);
 			fixedCamera.Deactivate(true);
-			Frames(60);
+			CoreScene.Frames(60);
 			Assert.True(Vector3.Distance(Vector3.zero, cam.transform.position) < 0.001f);
 		}
 		finally
